@@ -15,8 +15,6 @@ using LitJson;
 
 using RenviNia.ViewModel;
 using RenviNia.Util;
-using RenviNia.Data;
-using RenviNia.Printer;
 using System.Linq;
 
 namespace RenviNia.Model

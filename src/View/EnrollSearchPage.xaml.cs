@@ -14,6 +14,16 @@ namespace RenviNia.View
 {
     public partial class EnrollSearchPage
     {
+        private SynchronizationContext _syncContext;
+
+        private int enrollCnt;
+
+        private Color colorRedLine = (Color)ColorConverter.ConvertFromString("#ce3939");
+
+        private Color colorGrayBgd = (Color)ColorConverter.ConvertFromString("#F1F5F6");
+
+        private Color colorGrayLine = (Color)ColorConverter.ConvertFromString("#D3D5D4");
+
         public EnrollSearchPage()
         {
             _syncContext = SynchronizationContext.Current;

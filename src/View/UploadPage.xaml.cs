@@ -12,6 +12,8 @@ namespace RenviNia.View
 {
     public partial class UploadPage
     {
+        private SynchronizationContext _syncContext;
+
         private int _waitTime = 1000;
 
         public UploadPage()

@@ -8,6 +8,12 @@ namespace RenviNia.View
 {
     public partial class VersionPage
     {
+        private SynchronizationContext _syncContext;
+
+        private string Newversion = "";
+
+        private string Verurl = "";
+
         public VersionPage()
         {
             _syncContext = SynchronizationContext.Current;

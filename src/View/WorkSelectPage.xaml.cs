@@ -5,13 +5,10 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using RenviNia.ViewModel;
 using System.Data;
-using RenviNia.Entity;
 using System.Threading;
 using RenviNia.Model;
 using RenviNia.Util;
 using RenviNia;
-using RenviNia.Exceptions;
-using RenviNia.View.Templates;
 
 namespace RenviNia.View
 {
@@ -285,6 +282,6 @@ namespace RenviNia.View
                 Console.WriteLine(err.Message);
             }
         }
-        public event ChangeNextTag changeNextTag;
+        public event UserLoginPage.ChangeNextTag changeNextTag;
     }
 }

@@ -1,0 +1,9 @@
+namespace RenviNia.ViewModel
+{
+    /// <summary>
+    /// 赛事证书
+    /// </summary>
+    public class VM_CMPTCert
+    {
+    }
+}

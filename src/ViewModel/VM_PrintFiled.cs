@@ -1,0 +1,9 @@
+namespace RenviNia.ViewModel
+{
+    /// <summary>
+    /// 打印字段
+    /// </summary>
+    public class VM_PrintFiled
+    {
+    }
+}

@@ -1,0 +1,4 @@
+using Xunit;
+
+// Global and VM_InfoSetting are process-wide.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]

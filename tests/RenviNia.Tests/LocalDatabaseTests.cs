@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Data;
+using RenviNia.Model;
+using RenviNia.Util;
+using RenviNia.ViewModel;
+using Xunit;
+
+namespace RenviNia.Tests
+{
+    public class LocalDatabaseTests
+    {
+        [Fact]
+        public void NewDatabaseHoldsDefaultBagUsersAndFindsStoredMemberByIdCard()
+        {
+            Global.CMPT_ID = "t" + System.Guid.NewGuid().ToString("N");
+            DBHandler.PrepareDB();
+            Assert.Equal(5, SqliteDBHelper.GetScalar("select count(*) from bagusers"));
+
+            DataTable members = new DataTable();
+            foreach (string column in new[] { "roadId", "roadName", "enrollId", "name", "markNo", "idCardNo" })
+            {
+                members.Columns.Add(column);
+            }
+            members.Rows.Add("10", "10KM", "e1", "张三", "A001", "110101199001011234");
+            DBHandler.InsertMemberData2DB(members);
+            DBHandler.LoadDBData();
+
+            List<VM_EnrollInfo> found;
+            string msg = ConfigUtil.getPersonInfoDataByLocal(Global.CMPT_ID, "1", "110101199001011234", null, null, null, out found);
+
+            Assert.Equal("", msg);
+            Assert.Equal("A001", Assert.Single(found).MarkNo);
+            Assert.Equal("张三", VM_InfoSetting.GetInstance().EnrollInfo.MemberName);
+        }
+    }
+}
