@@ -33,7 +33,7 @@ namespace RenviNia.View
         {
             try
             {
-                Process.Start(Verurl);
+                Process.Start(new ProcessStartInfo(Verurl) { UseShellExecute = true });
                 // The tool exits right after the download is launched. If Process.Start throws,
                 // the exception is logged and the tool stays open.
                 Environment.Exit(0);

@@ -585,7 +585,7 @@ namespace RenviNia.ViewModel
                 // 1200.
                 double height = Global.TemplateRealWidth / Global.TemplateWidth * Global.TemplateHeight;
                 string templateImgUrl = Global.TemplatePicPath;
-                BitmapSource bitImg = new BitmapImage(new Uri(templateImgUrl, UriKind.Relative));
+                BitmapSource bitImg = new BitmapImage(new Uri(templateImgUrl, UriKind.Absolute));
 				dc.DrawImage(bitImg, new Rect(0, 0, width, height));
 			}
 			catch (Exception e3)
