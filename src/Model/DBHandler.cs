@@ -669,9 +669,9 @@ namespace RenviNia.Model
                     " values('{10}','{11}','{12}','{13}','{14}','{15}','{16}','{17}','{18}','{19}','{22}','{23}')",
                     "claim_id", "claim_param", "claim_url", "create_time", "upload_status",
                     "bag_userid", "workId", "roadId", "enrollId", "claimType",
-                    "isRepresent", "remarkRepresent",
                     maxClaimid, SqlText(param), SqlText(url), create_time, SqlText(uploadStatus),
-                    SqlText(bagUserid), SqlText(workId), SqlText(roadId), SqlText(enrollId), SqlText(claimType), isRepresent, SqlText(remarkRepresent));
+                    SqlText(bagUserid), SqlText(workId), SqlText(roadId), SqlText(enrollId), SqlText(claimType),
+                    "isRepresent", "remarkRepresent", isRepresent, SqlText(remarkRepresent));
                 SqliteDBHelper.ExecuteCommand(sql);
 
                 return "";

@@ -918,6 +918,7 @@ namespace RenviNia.Model
                     JsonData status = jd["status"];
                     if (status.ToString() == "0")
                     {
+                        vm_EnrollInfo.WorkDetail = new VM_WorkDetail();
                         vm_EnrollInfo.WorkDetail.Work_show = jd["work_show"].ToString();
                         vm_EnrollInfo.WorkDetail.Cmpt_item_list = jd["cmpt_item_list"].ToString();
 

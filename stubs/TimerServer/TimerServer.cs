@@ -140,7 +140,15 @@ namespace TimerServer
                 case "/bagwork/workInfo.do":
                     return work == null ? Error("工作项不存在") : WorkInfo(work);
                 case "/getHierarchyEnrolls.do":
-                    return Ok(new JsonObject { ["roads"] = cmpt["roads"].DeepClone() });
+                    JsonObject copy = cmpt.DeepClone().AsObject();
+                    foreach ((JsonObject person, JsonObject road, JsonObject team) in Persons(copy))
+                    {
+                        person["roadId"] = Text(road, "id");
+                        person["teamId"] = team == null ? "" : Text(team, "id");
+                    }
+                    JsonNode roads = copy["roads"];
+                    copy.Remove("roads");
+                    return Ok(new JsonObject { ["roads"] = roads });
                 case "/getPersonInfo.do":
                     return PersonInfo(cmpt, Arg("workId"), Arg("identityNo"), Arg("markNo"), Arg("nickId"));
                 case "/bagwork/getEnrollWorkInfo.do":
