@@ -33,7 +33,7 @@ namespace TimerServer
                 foreach (JsonObject work in cmpt["works"].AsArray())
                     foreach (JsonObject goods in work["goods"].AsArray())
                         foreach (JsonObject model in goods["models"].AsArray())
-                            stock[Text(cmpt, "cmptId") + "|" + Text(goods, "goods_id") + "|" + Text(model, "model")] = (int)model["stock"];
+                            stock[Key(cmpt, Text(goods, "goods_id"), Text(model, "model"))] = (int)model["stock"];
             listener.Prefixes.Add(prefix);
             Host = new Uri(prefix).Authority;
         }
@@ -156,11 +156,11 @@ namespace TimerServer
                 case "/bagwork/mergeEnrollClaim.do":
                     return Arg("delType") == "9" ? DeleteClaim(cmpt, Arg("workId"), Arg("enrollId")) : Claim(cmpt, work, args);
                 case "/baggoods/existInfo.do":
-                    string key = Text(cmpt, "cmptId") + "|" + Arg("goodsId") + "|" + Arg("goodsModel");
+                    string key = Key(cmpt, Arg("goodsId"), Arg("goodsModel"));
                     return stock.ContainsKey(key) ? Ok(new JsonObject { ["goods_now"] = stock[key] }) : Error("物品型号不存在");
                 case "/statistics/getNotreceve.do":
                     JsonArray list = new JsonArray();
-                    foreach (string markNo in Persons(cmpt).Where(p => !claims.ContainsKey(ClaimKey(cmpt, Arg("workId"), Text(p.Person, "enrollId"))))
+                    foreach (string markNo in Persons(cmpt).Where(p => !claims.ContainsKey(Key(cmpt, Arg("workId"), Text(p.Person, "enrollId"))))
                         .Select(p => Text(p.Person, "markNo")).Where(m => string.CompareOrdinal(m, Arg("startMarkNo")) > 0).OrderBy(m => m, StringComparer.Ordinal))
                     {
                         list.Add(new JsonObject { ["nick_id"] = markNo });
@@ -267,7 +267,7 @@ namespace TimerServer
                     answer["idCard"] = Text(person, "idCardNo");
                     answer["phoneNo"] = Text(person, "mobileNum");
                     answer["sex"] = Text(person, "gender");
-                    answer["isCliam"] = claims.ContainsKey(ClaimKey(cmpt, workId, Text(person, "enrollId"))) ? "0" : "1";
+                    answer["isCliam"] = claims.ContainsKey(Key(cmpt, workId, Text(person, "enrollId"))) ? "0" : "1";
                     found.Add(answer);
                 }
             }
@@ -295,7 +295,7 @@ namespace TimerServer
                 JsonArray workList = new JsonArray();
                 foreach (JsonObject work in cmpt["works"].AsArray())
                 {
-                    claims.TryGetValue(ClaimKey(cmpt, Text(work, "workId"), Text(person, "enrollId")), out JsonObject claim);
+                    claims.TryGetValue(Key(cmpt, Text(work, "workId"), Text(person, "enrollId")), out JsonObject claim);
                     if (claim == null && !isWhole)
                     {
                         continue;
@@ -324,7 +324,7 @@ namespace TimerServer
             JsonArray goodsListStatus = new JsonArray();
             foreach (JsonObject goods in JsonNode.Parse(args.GetValueOrDefault("goodsList", "[]")).AsArray())
             {
-                string key = Text(cmpt, "cmptId") + "|" + Text(goods, "goods_id") + "|" + Text(goods, "goods_model");
+                string key = Key(cmpt, Text(goods, "goods_id"), Text(goods, "goods_model"));
                 string status = "0";
                 if (Text(goods, "goods_model") != "")
                 {
@@ -336,7 +336,7 @@ namespace TimerServer
                 goodsListStatus.Add(new JsonObject { ["goods_id"] = Text(goods, "goods_id"), ["status"] = status });
             }
             JsonObject op = data["operators"].AsArray().Cast<JsonObject>().FirstOrDefault(o => Text(o, "bagUserId") == args.GetValueOrDefault("bagUserid"));
-            claims[ClaimKey(cmpt, Text(work, "workId"), enrollId)] = new JsonObject
+            claims[Key(cmpt, Text(work, "workId"), enrollId)] = new JsonObject
             {
                 ["isClaim"] = "0", ["claimTime"] = args.GetValueOrDefault("claim_time", ""),
                 ["operatorName"] = op == null ? args.GetValueOrDefault("bagUserid", "") : Text(op, "name"),
@@ -348,7 +348,7 @@ namespace TimerServer
 
         private JsonObject DeleteClaim(JsonObject cmpt, string workId, string enrollId)
         {
-            return claims.Remove(ClaimKey(cmpt, workId, enrollId)) ? Ok(new JsonObject())
+            return claims.Remove(Key(cmpt, workId, enrollId)) ? Ok(new JsonObject())
                 : new JsonObject { ["status"] = "-9", ["message"] = "没有领取记录" };
         }
 
@@ -370,9 +370,10 @@ namespace TimerServer
             }
         }
 
-        private static string ClaimKey(JsonObject cmpt, string workId, string enrollId)
+        /// <summary>A competition's claim (work, enrollId) or stock (goods, model) key.</summary>
+        private static string Key(JsonObject cmpt, string first, string second)
         {
-            return Text(cmpt, "cmptId") + "|" + workId + "|" + enrollId;
+            return Text(cmpt, "cmptId") + "|" + first + "|" + second;
         }
 
         private static string Text(JsonObject node, string name)
