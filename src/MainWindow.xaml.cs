@@ -86,6 +86,7 @@ namespace RenviNia
                 }
                 workSelectPage.init();
                 MainFrame.Navigate(workSelectPage);
+                NavPanel.Visibility = Visibility.Collapsed;
             }
             else if (tag == Global.CONST_TAG_IDENTITYCARD || tag == Global.CONST_TAG_MARKNO || tag == Global.CONST_TAG_REPRESENT)
             {

@@ -1058,7 +1058,7 @@ namespace RenviNia.Model
             //读本地化时，直接跳过
             if (Global.IsReadLocalFlg)
             {
-                return false;
+                return true;
             }
 
             var vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();

@@ -69,7 +69,7 @@ namespace RenviNia.View
             Global.IsReadRepresentCardId = false;
 
             BTN_Validate.Content = "验   证";
-            if (Global.ACTIVE_TAG == "identityCardPage")
+            if (Global.ACTIVE_TAG == "identityCardPage" || Global.ACTIVE_TAG == "markNoPage")
             {
                 RowDefinitionEnrollUser.Height = new GridLength(50, GridUnitType.Pixel);
                 GridRowEnrollUser.Visibility = Visibility.Visible;

@@ -105,7 +105,7 @@ namespace RenviNia.View
         {
             VM_InfoSetting vm_Login = VM_InfoSetting.GetInstance();
             vm_Login.Message = "处理中，请稍等。。。";
-            this._syncContext.Post(new SendOrPostCallback(this.UpdateStatus), vm_Login.LoginMessage);
+            this._syncContext.Post(new SendOrPostCallback(this.UpdateStatus), vm_Login.Message);
 
             Thread ThreadGetCmptList = new System.Threading.Thread(this.ThreadGetCmptList);
 

@@ -96,6 +96,7 @@ namespace RenviNia.Tests
             Assert.Equal(new[] { "T恤", "计时芯片", "号码布" }, Setting.WorkDetail.GoodsList.Select(g => g.Goods_name));
             Assert.Equal(new[] { "S", "M", "L" }, Setting.WorkDetail.GoodsList[0].Goods_model_list.Select(m => m.ModelTxt));
             Assert.Empty(Setting.WorkDetail.GoodsList[1].Goods_model_list);
+            Assert.True(JsonToObject.getGoodsModelExistInfo("101", Setting.WorkDetail.GoodsList[0].Goods_id, "M", "1", ""));
         }
 
         [Fact]
