@@ -259,7 +259,7 @@ namespace RenviNia.Model
                             try
                             {
                                 string sql = "insert into member(";
-                                string sqlValue = " values(";
+                                string sqlValue = ") values(";
                                 for (int i = 0; i < colNameArr.Length; i++)
                                 {
                                     if (i > 0)

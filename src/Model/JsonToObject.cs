@@ -312,9 +312,11 @@ namespace RenviNia.Model
             try
             {
                 ViewModel.VM_InfoSetting vm_EnrollInfo;
-                if ("19900000000" == phone && "tester" == name)
+                // The management account comes from the app config; left empty, there is none.
+                string managePhone = ConfigUtil.ReadAppConfig("ManagePhone");
+                if (managePhone != "" && managePhone == phone && ConfigUtil.ReadAppConfig("ManageName") == name)
                 {
-                    if ("VERIFICATION_CODE_1" == verificationCd || "VERIFICATION_CODE_2" == verificationCd)
+                    if (verificationCd != "" && ConfigUtil.ReadAppConfig("ManageCodes").Split(',').Contains(verificationCd))
                     {
                         if (Global.IsReadLocalFlg)
                         {
@@ -1001,7 +1003,7 @@ namespace RenviNia.Model
                 request_url = string.Format("http://{0}/bagwork/mergeEnrollClaim.do?cmptId={1}&workId={2}&enrollId={3}&bagUserid={4}&workChannel={5}&itemId={6}",
                 Global.TIMER_URL, cmptId, workId, enrollId, bagUserid, workChannel, roadId);
                 param = string.Format("&remark={0}&claim_time={1}&isRepresent={2}&claim_remarkRepresent={3}&goodsList={4}",
-                        remark, claim_time, isRepresent, remarkRepresent, goodsData);
+                        Uri.EscapeDataString(remark), claim_time, isRepresent, Uri.EscapeDataString(remarkRepresent), goodsData);
 
                 //升级离线版本
                 if (Global.IsReadLocalFlg || Global.IsCanOffLine)

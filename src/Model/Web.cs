@@ -102,16 +102,16 @@ namespace RenviNia.Model
                 // with that length.
                 req.ContentLength = data.Length;
                 req.ContentType = "application/json";
-                Stream myStream = req.GetRequestStream();
-                myStream.Write(data, 0, data.Length);
+                using (Stream myStream = req.GetRequestStream())
+                    myStream.Write(data, 0, data.Length);
                 // Set after the body is written, so the 90000 ms limit covers only the wait for
                 // the response.
                 req.Timeout = 90000;
                 req.Headers.Set("Pragma", "no-cache");
-                HttpWebResponse response = (HttpWebResponse)req.GetResponse();
-                Stream streamReceive = response.GetResponseStream();
+                using HttpWebResponse response = (HttpWebResponse)req.GetResponse();
+                using Stream streamReceive = response.GetResponseStream();
                 Encoding encoding = Encoding.UTF8;
-                StreamReader streamReader = new StreamReader(streamReceive, encoding);
+                using StreamReader streamReader = new StreamReader(streamReceive, encoding);
                 res = streamReader.ReadToEnd();
                 streamReceive.Dispose();
                 streamReader.Close();
@@ -136,14 +136,14 @@ namespace RenviNia.Model
             // mismatch breaks the send.
             req.ContentLength = System.Text.Encoding.UTF8.GetByteCount(JSONData);
 
-            Stream stream = req.GetRequestStream();
+            using Stream stream = req.GetRequestStream();
             // UTF8Encoding(false) writes no byte-order mark, whose three extra bytes would overrun
             // ContentLength.
-            StreamWriter swRequestWriter = new StreamWriter(stream, new System.Text.UTF8Encoding(false));
+            using StreamWriter swRequestWriter = new StreamWriter(stream, new System.Text.UTF8Encoding(false));
             swRequestWriter.Write(JSONData);
             swRequestWriter.Flush();
 
-            HttpWebResponse res = (HttpWebResponse)req.GetResponse();
+            using HttpWebResponse res = (HttpWebResponse)req.GetResponse();
             Stream receiveStream = res.GetResponseStream();
             StreamReader srReader = new StreamReader(receiveStream, Encoding.GetEncoding("utf-8"));
 
@@ -194,15 +194,18 @@ namespace RenviNia.Model
                 // An error status lands here and its body is dropped; only connection failures
                 // above are logged.
                 response = wex.Response as HttpWebResponse;
+                response?.Dispose();
                 return "";
             }
             
 
-            Stream streamReceive = response.GetResponseStream();
-
-            StreamReader streamReader = new StreamReader(streamReceive, System.Text.Encoding.GetEncoding("utf-8"));
-            string strResult = streamReader.ReadToEnd();
-            return strResult;
+            using (response)
+            using (Stream streamReceive = response.GetResponseStream())
+            using (StreamReader streamReader = new StreamReader(streamReceive, System.Text.Encoding.GetEncoding("utf-8")))
+            {
+                string strResult = streamReader.ReadToEnd();
+                return strResult;
+            }
         }
     }
 }

@@ -91,7 +91,7 @@ namespace RenviNia.Util
         //手机号
         public static bool checkPhone(string phone)
         {
-            return Regex.IsMatch(phone, @"^[1]+[3-8]+\d{9}");
+            return Regex.IsMatch(phone, @"^1[3-8]\d{9}$");
         }
 
         //数字
@@ -211,7 +211,7 @@ namespace RenviNia.Util
 
             DataTable dataTable = new DataTable();
 
-            OleDbConnection oleDbConnection = new OleDbConnection(strConn);
+            using OleDbConnection oleDbConnection = new OleDbConnection(strConn);
             oleDbConnection.Open();
             DataTable tbSchema = oleDbConnection.GetSchema("Tables");
 
@@ -225,7 +225,7 @@ namespace RenviNia.Util
                     //存在该方法替换worksheet$
                     string query = String.Format("select * from [{0}]", tableName);
 
-                    OleDbDataAdapter adapter = new OleDbDataAdapter(query, strConn);
+                    using OleDbDataAdapter adapter = new OleDbDataAdapter(query, strConn);
 
                     adapter.Fill(dataTable);
                     break;
@@ -405,10 +405,17 @@ namespace RenviNia.Util
             {
 
                 string path = dialog.FileName;
-                DataTable dt = ExcelToDataTable(path);
+                try
+                {
+                    DataTable dt = ExcelToDataTable(path);
 
-                Global.LocalMemberDataTable =
-                    DBHandler.InsertMemberData2DBFromExcel(dt);
+                    Global.LocalMemberDataTable =
+                        DBHandler.InsertMemberData2DBFromExcel(dt);
+                }
+                catch (Exception ex)
+                {
+                    LogUtil.writeErrorLog("LoadMemberMethod: " + ex.Message);//ERROR
+                }
             }
         }
 

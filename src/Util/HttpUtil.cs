@@ -18,7 +18,7 @@ namespace RenviNia.Util
                 WebRequest wReq = WebRequest.Create(url);
                 wReq.Credentials = CredentialCache.DefaultCredentials;
                 wReq.Timeout = 20000;
-                WebResponse wResp = wReq.GetResponse();
+                using WebResponse wResp = wReq.GetResponse();
                 result = new StreamReader(wResp.GetResponseStream(), encoding).ReadToEnd();
             }
             catch (System.Exception ex)

@@ -296,12 +296,13 @@ namespace RenviNia.Util
                                     result += bcdString.Substring(index, bcdString.Length - index);
                                     isFind = true;
                                 }
-                                else if (isFind && bcdString.Contains("FE"))
+                                else if (isFind && Array.IndexOf(nBuffer, (byte)0xFE) >= 0)
                                 {
-                                    // Reached only after a start page. Text before "FE" is kept,
-                                    // "FE" and the rest are dropped, and the scan stops. If no
-                                    // "FE" appears, every page up to 41 is appended.
-                                    int index = bcdString.IndexOf("FE");
+                                    // Reached only after a start page. Text before the first FE
+                                    // byte is kept, that byte and the rest are dropped, and the
+                                    // scan stops. If no FE byte appears, every page up to 41 is
+                                    // appended.
+                                    int index = Array.IndexOf(nBuffer, (byte)0xFE) * 2;
                                     result += bcdString.Substring(0, index);
                                     isFind = false;
                                     break;

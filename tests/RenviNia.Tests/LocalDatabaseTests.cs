@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using RenviNia.Model;
 using RenviNia.Util;
 using RenviNia.ViewModel;
@@ -31,6 +32,23 @@ namespace RenviNia.Tests
             Assert.Equal("", msg);
             Assert.Equal("A001", Assert.Single(found).MarkNo);
             Assert.Equal("张三", VM_InfoSetting.GetInstance().EnrollInfo.MemberName);
+        }
+
+        [Fact]
+        public void ExcelImportStoresRowsUnderTheirHeadersColumns()
+        {
+            Global.CMPT_ID = "t" + System.Guid.NewGuid().ToString("N");
+            DBHandler.PrepareDB();
+            DataTable sheet = new DataTable();
+            foreach (string header in new[] { "号码牌*", "姓名*", "身份证号*", "roadId" })
+            {
+                sheet.Columns.Add(header);
+            }
+            sheet.Rows.Add("A001", "张三", "110101199001011234", "10");
+
+            Assert.Single(DBHandler.InsertMemberData2DBFromExcel(sheet).Rows);
+            DataRow member = Assert.Single(SqliteDBHelper.GetDataSet("select markNo, name, idCardNo, gender from member").Rows.Cast<DataRow>());
+            Assert.Equal(new object[] { "A001", "张三", "110101199001011234", "" }, member.ItemArray);
         }
     }
 }

@@ -30,6 +30,9 @@ namespace RenviNia.Tests
 
             Assert.Matches("^[0-9]{6}$", Setting.VerificationCdSevice);
             Assert.Equal("12", Setting.BagUserId);
+
+            // No account is built in: any other phone is the server's to refuse.
+            Assert.Equal("该手机号不是工作人员", JsonToObject.getVerificationCd("19900000000", "tester", "VERIFICATION_CODE_1"));
         }
 
         [Fact]
