@@ -214,9 +214,10 @@ namespace RenviNia.View
             }
             catch (Exception ex)
             {
-                // Count errors are only logged, so a failed query leaves the canvas partly drawn
-                // with no message to the user.
+                // Count errors are logged and shown, since a failed query leaves the canvas partly
+                // drawn.
                 LogUtil.writeErrorLog("BTN_Count_Click" + ex.Message);
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
 
         }

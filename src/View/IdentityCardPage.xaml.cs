@@ -567,9 +567,9 @@ namespace RenviNia.View
                 AddControlLabelWH("领取时间", ctrTop, 0, FtSize_01, maxCanvasW, HorizontalAlignment.Center);
                 ctrTop = ctrTop + 30;
                 // Only the first 16 characters of the claim time are shown; an input of 16
-                // characters or fewer shows nothing.
+                // characters or fewer is shown whole.
                 string claimTime = setting.ClaimEnroll.ClaimTime.Length > 16
-                   ? setting.ClaimEnroll.ClaimTime.Substring(0, 16) : "";
+                   ? setting.ClaimEnroll.ClaimTime.Substring(0, 16) : setting.ClaimEnroll.ClaimTime;
                 AddControlLabelWH(claimTime, ctrTop, 0, FtSize_02, maxCanvasW, HorizontalAlignment.Center);
                 ctrTop = ctrTop + 50;
                 AddControlLabelWH("备　　注", ctrTop, 0, FtSize_01, maxCanvasW, HorizontalAlignment.Center);
@@ -1187,7 +1187,7 @@ namespace RenviNia.View
         /// <summary>
         /// This counts chip reads that arrive while the save confirmation is still open. Only the
         /// first read shows the dialog; later reads just overwrite the text box and return. The
-        /// count goes back to 0 only after the dialog is answered.
+        /// count goes back to 0 after the dialog is answered, or when handling a read fails.
         /// </summary>
         private int isAutoMsgCnt = 0;
         private void deviceIdChangeRunToDo(object _deviceId)
@@ -1219,6 +1219,7 @@ namespace RenviNia.View
                     }
                     catch (Exception ex)
                     {
+                        isAutoMsgCnt = 0;
                         Console.WriteLine(ex.Message);
                     }
                 }

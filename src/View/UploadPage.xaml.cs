@@ -37,6 +37,7 @@ namespace RenviNia.View
             BTN_Cancel.Visibility = Visibility.Visible;
             if (waitTime > 0)
             {
+                WaitTime = waitTime;
                 // This thread only closes the dialog after WaitTime milliseconds. It is not a
                 // background thread, so it keeps the process alive until then.
                 Thread thread = new Thread(new ThreadStart(ThreadShowMsg));
@@ -79,8 +80,11 @@ namespace RenviNia.View
                         continue;
                     }
                     // A file is added first and removed only after its pass ends without an
-                    // exception. A file that throws stays in the list for the next upload.
+                    // exception and with every row answered. Any other file stays in the list for
+                    // the next upload.
                     pendingFiles.Add(fileName);
+                    List<string> claimIds = new List<string>();
+                    List<string> claimStatuses = new List<string>();
                     try
                     {
                         // The previous temporary connection is closed before the next file is
@@ -97,8 +101,6 @@ namespace RenviNia.View
                                 continue;
                             }
 
-                            List<string> claimIds = new List<string>();
-                            List<string> claimStatuses = new List<string>();
                             foreach (DataRow row in claims.Rows)
                             {
                                 // failCount is shared across all files. Once 5 empty responses
@@ -133,12 +135,18 @@ namespace RenviNia.View
                                 }
                             }
                             DBHandler.updateClaimStatusBatchFromTmpDB(claimIds, claimStatuses);
+                            if (claimIds.Count < claims.Rows.Count)
+                            {
+                                continue;
+                            }
                         }
                         pendingFiles.Remove(fileName);
                         LogUtil.writeErrorLog("ThreadUploadInfo-OK：" + fileName);
                     }
                     catch (Exception ex)
                     {
+                        // The rows answered before the failure keep their status.
+                        DBHandler.updateClaimStatusBatchFromTmpDB(claimIds, claimStatuses);
                         LogUtil.writeErrorLog("ThreadUploadInfo-ERR：" + ex.Message);
                     }
                 }

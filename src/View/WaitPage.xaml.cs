@@ -58,11 +58,11 @@ namespace RenviNia.View
             set { this._waitTime = value; }
         }
         /// <summary>
-        /// The close delay comes from WaitTime (1000 ms by default), not from the waitTime
-        /// argument.
+        /// The close delay is the waitTime argument, kept in WaitTime.
         /// </summary>
         public void initShowMsg(string msg, int waitTime)
         {
+            this.WaitTime = waitTime;
             this.LBL_Message.Text = msg;
             BTN_Exit.Visibility = Visibility.Hidden;
             this.BTN_Cancel.Visibility = Visibility.Hidden;
@@ -130,8 +130,8 @@ namespace RenviNia.View
         }
 
         /// <summary>
-        /// Uploads batch after batch until the query returns no rows. The loop ends only when no
-        /// rows remain or five posts have failed.
+        /// Uploads batch after batch. The loop ends when no rows remain, when a batch took the
+        /// last rows or sent none of its rows, or when five posts have failed.
         /// </summary>
         private void ThreadUploadInfo()
         {
@@ -201,20 +201,29 @@ namespace RenviNia.View
                         }
                     }
 
-                    // All results of the batch are written in a single call. An exception before
-                    // this point skips it and leaves the whole batch pending.
-                    DBHandler.updateClaimStatusBatch(needClaimIdList, needClientIdList);
-
                 }
                 catch (Exception ex)
                 {
                     RenviNia.Util.LogUtil.writeErrorLog("ThreadUploadInfo：" + ex.Message);
+                }
+                finally
+                {
+                    // All results of the batch are written in a single call, also those answered
+                    // before an exception or an early return.
+                    DBHandler.updateClaimStatusBatch(needClaimIdList, needClientIdList);
                 }
                 // Counts both NG rows and empty responses; for example, 200 rows with 190 OK gives
                 // 10 failures.
                 int okCountFail = needUpCount-okCount;
                 //通知界面更新
                 _syncContext.Post(UpdateMessageStatus, "上传" + needUpCount + ",失败" + okCountFail + "条," + "余" + needRemainCount + "条！");
+                // Rows not marked OK come first again in the next query, so a batch with no OK row
+                // would come back unchanged. After the batch that took the last rows, its summary
+                // stays shown.
+                if (needRemainCount == 0 || okCount == 0)
+                {
+                    return;
+                }
             }
 
         }

@@ -41,7 +41,7 @@ namespace RenviNia.ViewModel
 				this.SelectedColor
 			};
 			this.FontFamilys = Fonts.SystemFontFamilies.ToArray<FontFamily>();
-			 	InstalledFontCollection installedFontCollection = new InstalledFontCollection();
+			 	using InstalledFontCollection installedFontCollection = new InstalledFontCollection();
 			this.FontFamilys = new FontFamily[installedFontCollection.Families.Count<System.Drawing.FontFamily>()];
 			foreach (System.Drawing.FontFamily fontFamily in installedFontCollection.Families)
 			{
@@ -214,8 +214,8 @@ namespace RenviNia.ViewModel
 			LogUtil.ConsoleNowTime("打印前");
 			try
 			{
-				LocalPrintServer lps = new LocalPrintServer();
-				PrintQueue printq = lps.DefaultPrintQueue;
+				using LocalPrintServer lps = new LocalPrintServer();
+				using PrintQueue printq = lps.DefaultPrintQueue;
 				PageOrientation pageOrientation = PageOrientation.Portrait;
 				// Only 横向 selects landscape; any other value, including null, prints portrait.
 				if (selectedPageOritation == "横向")
@@ -393,6 +393,7 @@ namespace RenviNia.ViewModel
 		private string SearchFieldValue(string data,bool isTestFlg)
 		{
 			string result = " ";
+			DataTable table = isTestFlg ? Global.CertificationTestDataTable : Global.CertificationDataTable;
 			try
 			{
 				//这里把key后面的_val去掉
@@ -403,7 +404,7 @@ namespace RenviNia.ViewModel
 				}
 				else if (key == "identityType")
 				{
-					string idCardNo = Global.CertificationDataTable.Rows[0]["idCardNo"].ToString();
+					string idCardNo = table.Rows[0]["idCardNo"].ToString();
 
 					// Exactly 18 characters counts as 身份证 (ID card), any other non-empty value as
 					// 其他 (other), and an empty value as "".
@@ -421,7 +422,7 @@ namespace RenviNia.ViewModel
 				}
 				else if (key == "idCardNo")
 				{
-					string idCardNo = Global.CertificationDataTable.Rows[0]["idCardNo"].ToString();
+					string idCardNo = table.Rows[0]["idCardNo"].ToString();
 
 					if (!string.IsNullOrEmpty(idCardNo) && idCardNo.Length >= 14)
 					{
@@ -443,7 +444,7 @@ namespace RenviNia.ViewModel
 				}
 				else if (key == "clothesSize")
 				{
-					string result1 = Global.CertificationDataTable.Rows[0][key].ToString();
+					string result1 = table.Rows[0][key].ToString();
 
 					bool vestFlag = Global.isClothesSizeBrackets;
 					
@@ -456,13 +457,13 @@ namespace RenviNia.ViewModel
 				}
 				else if (key == "gender")
 				{
-					string result1 = Global.CertificationDataTable.Rows[0][key].ToString();
+					string result1 = table.Rows[0][key].ToString();
 					// "0" maps to 男 (male), "1" to 女 (female), and anything else, including empty,
 					// to 不明 (unknown).
 					return result1 == "0" ? "男" : (result1 == "1" ? "女" : "不明");
 				}
 
-				return Global.CertificationDataTable.Rows[0][key].ToString();
+				return table.Rows[0][key].ToString();
 			}
 			catch (Exception e1)
 			{
@@ -479,8 +480,8 @@ namespace RenviNia.ViewModel
 		{
 			try
 			{
-				LocalPrintServer lps = new LocalPrintServer();
-				PrintQueue printq = lps.DefaultPrintQueue;
+				using LocalPrintServer lps = new LocalPrintServer();
+				using PrintQueue printq = lps.DefaultPrintQueue;
 				PageOrientation pageOrientation = PageOrientation.Portrait;
 				if (this.selectedPageOritation == "横向")
 				{
@@ -543,9 +544,10 @@ namespace RenviNia.ViewModel
 				catch(Exception e1)
 				{
 					LogUtil.writeErrorLog("new BitmapImage:"+e1.Message);
+					return;
 				}
-				// This lookup throws KeyNotFoundException when pagesize has no entry yet, for
-				// example when the image above failed to load on the first call.
+				// This lookup throws KeyNotFoundException when pagesize has no entry, that is,
+				// when it is not ScorePaperName.
 				Size size1 = this.PageSizeDic[pagesize];
 				Size size2 = default(Size);
 				string text = orientation;
