@@ -200,7 +200,6 @@ namespace RenviNia.View
                             needClientIdList.Add(clientStatus);
                         }
                     }
-
                 }
                 catch (Exception ex)
                 {
