@@ -640,7 +640,7 @@ namespace RenviNia
         /// Stays null until the main window view model is assigned, so reading it earlier returns
         /// null.
         /// </summary>
-        public static MainWindowsVM MianWindowVM = null;
+        public static MainWindowsVM MainWindowVM = null;
         /// <summary>
         /// 等待上传
         /// </summary>

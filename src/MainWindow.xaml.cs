@@ -35,11 +35,11 @@ namespace RenviNia
                 Global.CertificationDataTable.Columns.Add(column);
             }
 
-            Global.MianWindowVM = new MainWindowsVM();
-            Global.MianWindowVM.Version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            Global.MainWindowVM = new MainWindowsVM();
+            Global.MainWindowVM.Version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
             InitializeComponent();
-            this.DataContext = Global.MianWindowVM;
+            this.DataContext = Global.MainWindowVM;
             // 代领的设定在下次启动时生效
             BTN_Represent.Visibility = Global.IsCanRepresent ? Visibility.Visible : Visibility.Collapsed;
             JsonToObject.getNewVersionUrl();
@@ -126,12 +126,12 @@ namespace RenviNia
 
         private void Version_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (string.IsNullOrEmpty(Global.MianWindowVM.NewVers))
+            if (string.IsNullOrEmpty(Global.MainWindowVM.NewVers))
             {
                 return;
             }
             VersionPage versionPage = new VersionPage();
-            versionPage.setLBLMessage(Global.MianWindowVM.NewVers, Global.MianWindowVM.NewVersionUrl);
+            versionPage.setLBLMessage(Global.MainWindowVM.NewVers, Global.MainWindowVM.NewVersionUrl);
             versionPage.ShowDialog();
         }
     }

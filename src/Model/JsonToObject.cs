@@ -264,13 +264,13 @@ namespace RenviNia.Model
         {
             try
             {
-                Global.MianWindowVM.NewVers = "";
-                Global.MianWindowVM.NewVersion = "";
-                Global.MianWindowVM.NewVersionUrl = "";
+                Global.MainWindowVM.NewVers = "";
+                Global.MainWindowVM.NewVersion = "";
+                Global.MainWindowVM.NewVersionUrl = "";
 
                 ViewModel.VM_InfoSetting vm_EnrollInfo = RenviNia.ViewModel.VM_InfoSetting.GetInstance();
 
-                string uri = string.Format("http://{0}/checkVersion.do?type=4&v={1}", Global.TIMER_URL, Global.MianWindowVM.Version);
+                string uri = string.Format("http://{0}/checkVersion.do?type=4&v={1}", Global.TIMER_URL, Global.MainWindowVM.Version);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
                 if ("error".Equals(jsonData))
                 {
@@ -289,9 +289,9 @@ namespace RenviNia.Model
                     JsonData url = content["url"];
                     JsonData version = content["version"];
 
-                    Global.MianWindowVM.NewVers = version.ToString();
-                    Global.MianWindowVM.NewVersion = "(最新" + version.ToString() + ")";
-                    Global.MianWindowVM.NewVersionUrl = url.ToString();
+                    Global.MainWindowVM.NewVers = version.ToString();
+                    Global.MainWindowVM.NewVersion = "(最新" + version.ToString() + ")";
+                    Global.MainWindowVM.NewVersionUrl = url.ToString();
                 }
 
                 ((ViewModel.VM_InfoSetting)vm_EnrollInfo).Message = "";

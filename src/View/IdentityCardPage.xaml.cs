@@ -79,7 +79,7 @@ namespace RenviNia.View
                 //读取参赛身份事则，代领身份事则，使用参赛身份事则
                 Global.IsReadEnrollCardId = true;
 
-                Global.MianWindowVM.ReaderStatusSFZ = "";
+                Global.MainWindowVM.ReaderStatusSFZ = "";
             }
             else if (Global.ACTIVE_TAG == "representPage")
             {
@@ -92,7 +92,7 @@ namespace RenviNia.View
                 setting.RepresentInfo = new VM_RepresentInfo();
                 RepresentIdentityCard.Focus();
 
-                Global.MianWindowVM.ReaderStatusSFZ = "";
+                Global.MainWindowVM.ReaderStatusSFZ = "";
             }
             LBL_Message.Content = "";
             IdentityCard.Text = "";
@@ -1255,7 +1255,7 @@ namespace RenviNia.View
                     if (NFC_RUN_FLG)
                     {
                         //发送值
-                        Global.MianWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "NFC手环读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "NFC手环读卡器");
                         outDeviceId = mprwInstance.getMarkNoInfo();
                         deviceIdChange(outDeviceId);
                         Console.WriteLine("读到的NFC卡：" + outDeviceId);
@@ -1263,7 +1263,7 @@ namespace RenviNia.View
                     else if (RFID_RUN_FLG)
                     {
                         //发送值
-                        Global.MianWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "超高频芯片读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "超高频芯片读卡器");
                         outDeviceId = ReaderWADLL.GetInstance().ThreadReaderEPC();
                         deviceIdChange(outDeviceId);
                         Console.WriteLine("读到的超高频：" + outDeviceId);
@@ -1273,7 +1273,7 @@ namespace RenviNia.View
                         NFC_RUN_FLG = true;
                         RFID_RUN_FLG = false;
                         //发送值
-                        Global.MianWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "NFC手环读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "NFC手环读卡器");
                         outDeviceId = mprwInstance.getMarkNoInfo();
                         deviceIdChange(outDeviceId);
                         Console.WriteLine("读到的NFC卡：" + outDeviceId);
@@ -1283,7 +1283,7 @@ namespace RenviNia.View
                         NFC_RUN_FLG = false;
                         RFID_RUN_FLG = true;
                         //发送值
-                        Global.MianWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "超高频芯片读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "超高频芯片读卡器");
                         outDeviceId = ReaderWADLL.GetInstance().ThreadReaderEPC();
                         deviceIdChange(outDeviceId);
                         Console.WriteLine("读到的超高频：" + outDeviceId);
@@ -1291,7 +1291,7 @@ namespace RenviNia.View
                     else if (Global.ACTIVE_TAG == "identityCardPage"
                        || Global.ACTIVE_TAG == "markNoPage" || Global.ACTIVE_TAG == "representPage")
                     {
-                        Global.MianWindowVM.ReaderStatusNFC = string.Format("连接失败 - {0}", "NFC手环/超高频读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接失败 - {0}", "NFC手环/超高频读卡器");
                         Console.WriteLine("请连接读卡器");
                     }
                     // A failed or empty read adds one to emptyIdCnt. After 4 empty polls in a row,

@@ -206,7 +206,7 @@ namespace RenviNia.View
             Global.CMPT_ID = vm_Login.SelectedCmpt.CmptId;
             Global.WORK_ID = vm_Login.SelectedWork.WordId;
 
-            Global.MianWindowVM.CMPTTitle = Global.CMPT_Name + workInfo;
+            Global.MainWindowVM.CMPTTitle = Global.CMPT_Name + workInfo;
 
             // Saved so the next launch in local or non-password mode can rebuild the competition
             // list in init.

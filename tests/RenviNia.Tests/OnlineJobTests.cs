@@ -158,16 +158,16 @@ namespace RenviNia.Tests
         [Fact]
         public void VersionCheckFillsNewVersionOnlyWhenNewer()
         {
-            Global.MianWindowVM = new MainWindowsVM();
-            Global.MianWindowVM.Version = "1.0.0.0";
+            Global.MainWindowVM = new MainWindowsVM();
+            Global.MainWindowVM.Version = "1.0.0.0";
             JsonToObject.ThreadGetNewVersionUrl();
-            Assert.Equal("9.9.9", Global.MianWindowVM.NewVers);
-            Assert.Equal("(最新9.9.9)", Global.MianWindowVM.NewVersion);
-            Assert.Equal("http://" + Server.Host + "/download/RenviNia.zip", Global.MianWindowVM.NewVersionUrl);
+            Assert.Equal("9.9.9", Global.MainWindowVM.NewVers);
+            Assert.Equal("(最新9.9.9)", Global.MainWindowVM.NewVersion);
+            Assert.Equal("http://" + Server.Host + "/download/RenviNia.zip", Global.MainWindowVM.NewVersionUrl);
 
-            Global.MianWindowVM.Version = "9.9.9";
+            Global.MainWindowVM.Version = "9.9.9";
             JsonToObject.ThreadGetNewVersionUrl();
-            Assert.Equal(new[] { "", "", "" }, new[] { Global.MianWindowVM.NewVers, Global.MianWindowVM.NewVersion, Global.MianWindowVM.NewVersionUrl });
+            Assert.Equal(new[] { "", "", "" }, new[] { Global.MainWindowVM.NewVers, Global.MainWindowVM.NewVersion, Global.MainWindowVM.NewVersionUrl });
         }
 
         [Fact]
