@@ -329,7 +329,7 @@ namespace RenviNia.View
                 // creation. Print test and preview use Global.Template.
                 VM_Template template = new VM_Template();
                 template.LoadLocalFieldSettingInfo();
-                template.SselectedPageOritation = Global.PageOrientation;
+                template.SelectedPageOrientation = Global.PageOrientation;
                 template.SelectedPageSize = Global.Pagesize;
                 template.SetTemplateImage(Global.Pagesize, Global.PageOrientation);
                 Global.Template = template;

@@ -241,7 +241,7 @@ namespace RenviNia.View
                 // its previous value otherwise.
                 VM_Template vm_Template = new VM_Template();
                 vm_Template.LoadLocalFieldSettingInfo();
-                vm_Template.SselectedPageOritation = Global.PageOrientation;
+                vm_Template.SelectedPageOrientation = Global.PageOrientation;
                 vm_Template.SelectedPageSize = Global.Pagesize;
                 vm_Template.SetTemplateImage(Global.Pagesize, Global.PageOrientation);
 

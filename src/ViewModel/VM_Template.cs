@@ -218,12 +218,12 @@ namespace RenviNia.ViewModel
 				using PrintQueue printq = lps.DefaultPrintQueue;
 				PageOrientation pageOrientation = PageOrientation.Portrait;
 				// Only 横向 selects landscape; any other value, including null, prints portrait.
-				if (selectedPageOritation == "横向")
+				if (selectedPageOrientation == "横向")
 				{
 					pageOrientation = PageOrientation.Landscape;
 				}
 				printq.UserPrintTicket.PageOrientation = pageOrientation;
-				XpsDocumentWriter damainiaopdf = PrintQueue.CreateXpsDocumentWriter(printq);
+				XpsDocumentWriter xpsWriter = PrintQueue.CreateXpsDocumentWriter(printq);
 				DrawingVisual drawingsVisual = new DrawingVisual();
 
 				string printval;
@@ -242,53 +242,53 @@ namespace RenviNia.ViewModel
 						//绘画图片
 						DrawTemplatePicture(drawingContext);
 						//绘制字段，赋值
-						foreach (CertificateField aDToPdfConfig in Global.CertificateFieldList)
+						foreach (CertificateField field in Global.CertificateFieldList)
 						{
-							if (aDToPdfConfig.FieldSublist.Count > 0)
+							if (field.FieldSublist.Count > 0)
 							{
-								foreach (CertificateField subADToPdfConfig in aDToPdfConfig.FieldSublist)
+								foreach (CertificateField subField in field.FieldSublist)
 								{
-									if (subADToPdfConfig.IsPrint)
+									if (subField.IsPrint)
 									{
-										printval = this.SearchFieldValue(subADToPdfConfig.FieldNameEN,isTestFlg);
+										printval = this.SearchFieldValue(subField.FieldNameEN,isTestFlg);
 										FormattedText drawstring = new FormattedText(printval, CultureInfo.CurrentCulture,
 											FlowDirection.LeftToRight,
-											new Typeface(subADToPdfConfig.Fontfamily.ToString()),
-											subADToPdfConfig.FontSize,
-											subADToPdfConfig.FontColor);
+											new Typeface(subField.Fontfamily.ToString()),
+											subField.FontSize,
+											subField.FontColor);
 										drawingContext.DrawText(drawstring,
-											new Point(subADToPdfConfig.FieldXPostion,
-												subADToPdfConfig.FieldYPostion));
-										if (maxY < subADToPdfConfig.FieldYPostion)
+											new Point(subField.FieldXPostion,
+												subField.FieldYPostion));
+										if (maxY < subField.FieldYPostion)
 										{
-											maxY = subADToPdfConfig.FieldYPostion;
+											maxY = subField.FieldYPostion;
 										}
 									}
 								}
 							}
 							else
 							{
-								if (aDToPdfConfig.IsPrint)
+								if (field.IsPrint)
 								{
 									//自定义字段内容，如 体重：  65公斤
-									if (aDToPdfConfig.IsCustomField)
+									if (field.IsCustomField)
 									{
 										// For a custom field the stored FieldName is the whole
 										// printed text, label and value together.
-										printval = aDToPdfConfig.FieldName;
+										printval = field.FieldName;
 									}
 									else
 									{
-										printval = this.SearchFieldValue(aDToPdfConfig.FieldNameEN,isTestFlg);
+										printval = this.SearchFieldValue(field.FieldNameEN,isTestFlg);
 									}
 									FormattedText drawstring = new FormattedText(printval, CultureInfo.CurrentCulture,
-										FlowDirection.LeftToRight, new Typeface(aDToPdfConfig.Fontfamily.ToString()),
-										aDToPdfConfig.FontSize, aDToPdfConfig.FontColor);
+										FlowDirection.LeftToRight, new Typeface(field.Fontfamily.ToString()),
+										field.FontSize, field.FontColor);
 									drawingContext.DrawText(drawstring,
-										new Point(aDToPdfConfig.FieldXPostion, aDToPdfConfig.FieldYPostion));
-									if (maxY < aDToPdfConfig.FieldYPostion)
+										new Point(field.FieldXPostion, field.FieldYPostion));
+									if (maxY < field.FieldYPostion)
 									{
-										maxY = aDToPdfConfig.FieldYPostion;
+										maxY = field.FieldYPostion;
 									}
 								}
 							}
@@ -315,7 +315,7 @@ namespace RenviNia.ViewModel
 					// In preview mode the visual is handed back and nothing is sent to the
 					// printer.
 					if (!isPrintView)
-						damainiaopdf.Write(drawingsVisual);
+						xpsWriter.Write(drawingsVisual);
 				}
 				else
 				{
@@ -327,41 +327,41 @@ namespace RenviNia.ViewModel
 						//绘画图片
 						DrawTemplatePicture(drawingContext);
 						//绘制字段，赋值
-						foreach (CertificateField aDToPdfConfig in Global.CertificateFieldList)
+						foreach (CertificateField field in Global.CertificateFieldList)
 						{
-							if (aDToPdfConfig.FieldSublist.Count > 0)
+							if (field.FieldSublist.Count > 0)
 							{
-								foreach (CertificateField subADToPdfConfig in aDToPdfConfig.FieldSublist)
+								foreach (CertificateField subField in field.FieldSublist)
 								{
-									if (subADToPdfConfig.IsPrint)
+									if (subField.IsPrint)
 									{
-										FormattedText drawstring = new FormattedText(subADToPdfConfig.FieldName,
+										FormattedText drawstring = new FormattedText(subField.FieldName,
 										 CultureInfo.CurrentCulture,
 										 FlowDirection.LeftToRight,
-										 new Typeface(subADToPdfConfig.Fontfamily.ToString()),
-										 subADToPdfConfig.FontSize,
-										 subADToPdfConfig.FontColor);
+										 new Typeface(subField.Fontfamily.ToString()),
+										 subField.FontSize,
+										 subField.FontColor);
 
 										drawingContext.DrawText(drawstring,
-											 new Point(subADToPdfConfig.FieldXPostion,
-											 subADToPdfConfig.FieldYPostion));
+											 new Point(subField.FieldXPostion,
+											 subField.FieldYPostion));
 									}
 								}
 							}
 							else
 							{
-								if (aDToPdfConfig.IsPrint)
+								if (field.IsPrint)
 								{
-									FormattedText drawstring = new FormattedText(aDToPdfConfig.FieldName,
+									FormattedText drawstring = new FormattedText(field.FieldName,
 									 CultureInfo.CurrentCulture,
 									 FlowDirection.LeftToRight,
-									 new Typeface(aDToPdfConfig.Fontfamily.ToString()),
-									 aDToPdfConfig.FontSize,
-									 aDToPdfConfig.FontColor);
+									 new Typeface(field.Fontfamily.ToString()),
+									 field.FontSize,
+									 field.FontColor);
 
 									drawingContext.DrawText(drawstring,
-										 new Point(aDToPdfConfig.FieldXPostion,
-										 aDToPdfConfig.FieldYPostion));
+										 new Point(field.FieldXPostion,
+										 field.FieldYPostion));
 								}
 							}
 						}
@@ -374,7 +374,7 @@ namespace RenviNia.ViewModel
 
 					_visual = drawingsVisual;
 					if (!isPrintView)
-						damainiaopdf.Write(drawingsVisual);
+						xpsWriter.Write(drawingsVisual);
 				}
 				LogUtil.ConsoleNowTime("打印后");
 			}
@@ -483,7 +483,7 @@ namespace RenviNia.ViewModel
 				using LocalPrintServer lps = new LocalPrintServer();
 				using PrintQueue printq = lps.DefaultPrintQueue;
 				PageOrientation pageOrientation = PageOrientation.Portrait;
-				if (this.selectedPageOritation == "横向")
+				if (this.selectedPageOrientation == "横向")
 				{
 					pageOrientation = PageOrientation.Landscape;
 				}
@@ -495,26 +495,26 @@ namespace RenviNia.ViewModel
 						Enum.Parse(typeof(PageMediaSizeName), SelectedPageSize);
 				PageMediaSize pageMediaSize = new PageMediaSize(pageMediaSizeName);
 				printq.UserPrintTicket.PageMediaSize = pageMediaSize;
-				XpsDocumentWriter damainiaopdf = PrintQueue.CreateXpsDocumentWriter(printq);
+				XpsDocumentWriter xpsWriter = PrintQueue.CreateXpsDocumentWriter(printq);
 				DrawingVisual drawingsVisual = new DrawingVisual();
 				using (DrawingContext drawingContext = drawingsVisual.RenderOpen())
 				{
 					//绘制字段，赋值
-					foreach (CertificateField aDToPdfConfig in this.FieldsList)
+					foreach (CertificateField field in this.FieldsList)
 					{
-						if (aDToPdfConfig.IsPrint)
+						if (field.IsPrint)
 						{
 							// The preview draws every field in one fixed font, ignoring each
 							// field's own font, and shows names rather than values.
-							FormattedText drawstring = new FormattedText(aDToPdfConfig.FieldName, CultureInfo.CurrentCulture,
+							FormattedText drawstring = new FormattedText(field.FieldName, CultureInfo.CurrentCulture,
 								FlowDirection.LeftToRight, new Typeface("思源黑体"),
-								aDToPdfConfig.FontSize, aDToPdfConfig.FontColor);
+								field.FontSize, field.FontColor);
 							drawingContext.DrawText(drawstring,
-								new Point(aDToPdfConfig.FieldXPostion, aDToPdfConfig.FieldYPostion));
+								new Point(field.FieldXPostion, field.FieldYPostion));
 						}
 					}
 				}
-				damainiaopdf.Write(drawingsVisual);
+				xpsWriter.Write(drawingsVisual);
 			}
 			catch (Exception e)
 			{
@@ -656,7 +656,7 @@ namespace RenviNia.ViewModel
 
 		private string[] _pageOrientations;
 
-		public string selectedPageOritation;
+		public string selectedPageOrientation;
 
 		private PropertyInfo[] colors;
 
@@ -767,22 +767,22 @@ namespace RenviNia.ViewModel
 			}
 		}
 
-		public string SselectedPageOritation
+		public string SelectedPageOrientation
 		{
 			get
 			{
-				return this.selectedPageOritation;
+				return this.selectedPageOrientation;
 			}
 			set
 			{
-				this.selectedPageOritation = value;
-				// PrintContent and PrintTest read the backing field selectedPageOritation, so the
+				this.selectedPageOrientation = value;
+				// PrintContent and PrintTest read the backing field selectedPageOrientation, so the
 				// global copy set here is used elsewhere.
 				if (!string.IsNullOrWhiteSpace(value))
 				{
 					Global.PageOrientation = value;
 				}
-				this.OnPropertyChanged("SselectedPageOritation");
+				this.OnPropertyChanged("SelectedPageOrientation");
 			}
 		}
 
