@@ -89,13 +89,13 @@ namespace RenviNia.Model
                                 IDictionary _team = team;
                                 if (_team.Contains("persons"))
                                 {
-                                    getPersonListfromjosndata(team["persons"], roadName);
+                                    getPersonListFromJsonData(team["persons"], roadName);
                                 }
                             }
                         }
                         else if (jd2_1_id.Contains("persons"))
                         {
-                            getPersonListfromjosndata(jd2_1["persons"], roadName);
+                            getPersonListFromJsonData(jd2_1["persons"], roadName);
                         }
                     }
                 }
@@ -111,7 +111,7 @@ namespace RenviNia.Model
         /**
          * 取得离线版本的班组名单
          * */
-        private static void getPersonListfromjosndata(JsonData persons, string roadName)
+        private static void getPersonListFromJsonData(JsonData persons, string roadName)
         {
             foreach (JsonData person in persons)
             {
@@ -179,12 +179,12 @@ namespace RenviNia.Model
         /**
          * 解析参赛者列表的JsonData
          * */
-        private static List<VM_CMPTInfo> ParseCMPTListData(string josnData)
+        private static List<VM_CMPTInfo> ParseCMPTListData(string jsonData)
         {
             List<VM_CMPTInfo> cmptInfoList = new List<VM_CMPTInfo>();
             try
             {
-                JsonData jd = JsonMapper.ToObject(josnData);
+                JsonData jd = JsonMapper.ToObject(jsonData);
                 JsonData status = jd["status"];
                 if (status.ToString() == "0")
                 {

@@ -85,17 +85,17 @@ namespace RenviNia.ViewModel
 		/// <summary>
 		/// 封装json字符串形式再发送到服务器
 		/// </summary>
-		private FieldJosnStruct CreateFieldJosnStruct(CertificateField field)
+		private FieldJsonStruct CreateFieldJsonStruct(CertificateField field)
 		{
 			// Each setting is turned into text, with FieldNameEN as the key.
-			FieldJosnStruct fieldJosnStruct = new FieldJosnStruct();
-			fieldJosnStruct.selectedField = field.FieldNameEN;
-			fieldJosnStruct.x_coordinate = field.FieldXPostion.ToString();
-			fieldJosnStruct.y_coordinate = field.FieldYPostion.ToString();
-			fieldJosnStruct.font_color = field.FontColor.ToString();
-			fieldJosnStruct.font_size = field.FontSize.ToString();
-			fieldJosnStruct.font_family = field.Fontfamily.ToString();
-			return fieldJosnStruct;
+			FieldJsonStruct fieldJsonStruct = new FieldJsonStruct();
+			fieldJsonStruct.selectedField = field.FieldNameEN;
+			fieldJsonStruct.x_coordinate = field.FieldXPostion.ToString();
+			fieldJsonStruct.y_coordinate = field.FieldYPostion.ToString();
+			fieldJsonStruct.font_color = field.FontColor.ToString();
+			fieldJsonStruct.font_size = field.FontSize.ToString();
+			fieldJsonStruct.font_family = field.Fontfamily.ToString();
+			return fieldJsonStruct;
 		}
 
 		/// <summary>

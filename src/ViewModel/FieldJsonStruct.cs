@@ -3,7 +3,7 @@ namespace RenviNia.ViewModel
     /// <summary>
     /// 字段设置的JSON结构（字段名即JSON键名）
     /// </summary>
-    public class FieldJosnStruct
+    public class FieldJsonStruct
     {
         public string selectedField = "";
         public string x_coordinate = "";
