@@ -457,10 +457,10 @@ namespace RenviNia.Model
                     // import.
                     using (SQLiteTransaction transaction = SqliteDBHelper.Connection.BeginTransaction())
                     {
-                        foreach (VM_WORKInfo worko in workData)
+                        foreach (VM_WORKInfo work in workData)
                         {
                             string sql = String.Format("insert into works({0},{1},{2}) values('{3}','{4}','{5}')",
-                                "workId", "workName", "workChannel", SqlText(worko.WordId), SqlText(worko.WorkName), SqlText(worko.WorkChannelStr));
+                                "workId", "workName", "workChannel", SqlText(work.WorkId), SqlText(work.WorkName), SqlText(work.WorkChannelStr));
                             SQLiteCommand insertCommand = new SQLiteCommand(sql, SqliteDBHelper.Connection);
                             insertCommand.ExecuteNonQuery();
                         }
@@ -487,7 +487,7 @@ namespace RenviNia.Model
             foreach (DataRow row in table.Rows)
             {
                 VM_WORKInfo model = new VM_WORKInfo();
-                model.WordId = row["workId"].ToString();
+                model.WorkId = row["workId"].ToString();
                 model.WorkName = row["workName"].ToString();
 
                 string workChannel = row["workChannel"].ToString();
@@ -513,7 +513,7 @@ namespace RenviNia.Model
             return "";
         }
 
-        public static string getWorkNameByWordId(int workId)
+        public static string getWorkNameByWorkId(int workId)
         {
             // workId is an int here, so it is concatenated without quotes.
             string sql = "select workName from works where workId=" + workId;

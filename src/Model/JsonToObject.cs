@@ -416,7 +416,7 @@ namespace RenviNia.Model
                         foreach (JsonData jd2_1 in jd2)
                         {
                             VM_WORKInfo workInfo = new VM_WORKInfo();
-                            workInfo.WordId = jd2_1["workId"].ToString();
+                            workInfo.WorkId = jd2_1["workId"].ToString();
                             workInfo.WorkName = jd2_1["workName"].ToString();
                             workInfo.WorkChannelStr = jd2_1["workChannel"].ToString();
                             string[] workChannelArr = jd2_1["workChannel"].ToString().Split(',');

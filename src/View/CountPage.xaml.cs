@@ -113,8 +113,8 @@ namespace RenviNia.View
                 // The second argument splits the query: true gives totals and today's collections
                 // per category, false gives collections from earlier days. Both come from the same
                 // work id, so their roadId values line up.
-                DataTable dt = DBHandler.selectCountClaim(config.SelectedWork.WordId,true);
-                DataTable dtOld = DBHandler.selectCountClaim(config.SelectedWork.WordId, false);
+                DataTable dt = DBHandler.selectCountClaim(config.SelectedWork.WorkId,true);
+                DataTable dtOld = DBHandler.selectCountClaim(config.SelectedWork.WorkId, false);
 
                 this.canvas1.Children.Clear();
                 double width = this.canvas1.ActualWidth;
@@ -289,7 +289,7 @@ namespace RenviNia.View
                 VM_InfoSetting config = VM_InfoSetting.GetInstance();
                 // Template files are named by competition id and work id, so each work has its own
                 // template under TemplateImg.
-                string tmpName = Global.CMPT_ID + "_" + config.SelectedWork.WordId;
+                string tmpName = Global.CMPT_ID + "_" + config.SelectedWork.WorkId;
 
                 String configFile = System.Environment.CurrentDirectory + @"\TemplateImg\" + tmpName + ".xml";
                 String imageFile = System.Environment.CurrentDirectory + @"\TemplateImg\" + tmpName + ".jpg";

@@ -225,7 +225,7 @@ namespace RenviNia.View
                     {
                         // With an empty box in circular mode, the first unclaimed race number is
                         // fetched; an empty result means none are left.
-                        string markNoArr = JsonToObject.getNotreceveList(setting.CmptID, setting.SelectedWork.WordId, "");
+                        string markNoArr = JsonToObject.getNotreceveList(setting.CmptID, setting.SelectedWork.WorkId, "");
                         if (string.IsNullOrEmpty(markNoArr))
                         {
                             setting.EnrollInfo.Message = "";
@@ -281,7 +281,7 @@ namespace RenviNia.View
 
 
             enrollList = new List<VM_EnrollInfo>();
-            string msgString = JsonToObject.getPersonInfoData(setting.SelectedCmpt.CmptId, setting.SelectedWork.WordId,
+            string msgString = JsonToObject.getPersonInfoData(setting.SelectedCmpt.CmptId, setting.SelectedWork.WorkId,
                 strCardNo, null, strMarkNo, null,out enrollList);
             if (!string.IsNullOrEmpty(msgString))
             {
@@ -531,7 +531,7 @@ namespace RenviNia.View
             if (!isAgainFlg)
             {
                 //获取领包信息
-                if (!JsonToObject.getEnrollClaimStatus(setting.CmptID, setting.SelectedWork.WordId,
+                if (!JsonToObject.getEnrollClaimStatus(setting.CmptID, setting.SelectedWork.WorkId,
                 setting.EnrollInfo.MarkNo, setting.EnrollInfo.EnrollId))
                 {
                     return false;
@@ -1051,7 +1051,7 @@ namespace RenviNia.View
         private void saveEnrollClaim(VM_InfoSetting setting, string remark, string remarkRepresent,
          string jsonData, string chgDeviceId, string chgClothesSize)
         {
-            string claimErr = JsonToObject.saveEnrollClaim(setting.CmptID, setting.SelectedWork.WordId,
+            string claimErr = JsonToObject.saveEnrollClaim(setting.CmptID, setting.SelectedWork.WorkId,
                setting.EnrollInfo.EnrollId, setting.BagUserId, setting.SelectedWorkChannel.WorkChannelId,
                remark, jsonData, setting.EnrollInfo.ClaimType, setting.EnrollInfo.IsRepresent,
                remarkRepresent, chgDeviceId, chgClothesSize, setting.EnrollInfo.RoadId);
@@ -1071,7 +1071,7 @@ namespace RenviNia.View
                     MessageBoxResult result = MessageBox.Show("警告！确定要自动加载下一个未领选手吗？", "消息提示", MessageBoxButton.OKCancel, MessageBoxImage.Question);
                     if (result == MessageBoxResult.OK)
                     {
-                        string markNoArr = JsonToObject.getNotreceveList(setting.CmptID, setting.SelectedWork.WordId, cacheCardNo);
+                        string markNoArr = JsonToObject.getNotreceveList(setting.CmptID, setting.SelectedWork.WorkId, cacheCardNo);
                         if (string.IsNullOrEmpty(markNoArr))
                         {
                             setting.EnrollInfo.Message = "";

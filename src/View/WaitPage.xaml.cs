@@ -118,8 +118,8 @@ namespace RenviNia.View
             DBHandler.InsertWorkList2DB(viewModel.WorkList);
             foreach (VM_WORKInfo work in viewModel.WorkList)
             {
-                JsonToObject.getWorkInfoList(viewModel.CmptID, work.WordId);
-                DBHandler.InsertWorkDetail2DB(work.WordId, viewModel.WorkDetail);
+                JsonToObject.getWorkInfoList(viewModel.CmptID, work.WorkId);
+                DBHandler.InsertWorkDetail2DB(work.WorkId, viewModel.WorkDetail);
             }
 
             viewModel.WorkDetail = workDetail;//当前比赛

@@ -204,7 +204,7 @@ namespace RenviNia.View
 
             Global.CMPT_Name = vm_Login.SelectedCmpt.CmptName;
             Global.CMPT_ID = vm_Login.SelectedCmpt.CmptId;
-            Global.WORK_ID = vm_Login.SelectedWork.WordId;
+            Global.WORK_ID = vm_Login.SelectedWork.WorkId;
 
             Global.MainWindowVM.CMPTTitle = Global.CMPT_Name + workInfo;
 
@@ -228,7 +228,7 @@ namespace RenviNia.View
             // The local database is prepared before the work info for the chosen competition and
             // work item is loaded.
             DBHandler.PrepareDB();
-            JsonToObject.getWorkInfoList(vm_Login.CmptID, vm_Login.SelectedWork.WordId);
+            JsonToObject.getWorkInfoList(vm_Login.CmptID, vm_Login.SelectedWork.WorkId);
 
             Global.IsPrintTmpFlg = ChkBox_IsPrintTmpFlg.IsChecked.Value;
 

@@ -7,7 +7,7 @@ namespace RenviNia.ViewModel
     /// </summary>
     public class VM_WORKInfo
     {
-        public string WordId { get; set; } = "";
+        public string WorkId { get; set; } = "";
         public string WorkName { get; set; } = "";
         public string WorkChannelStr { get; set; } = "";
         public List<VM_WORKChannelInfo> WorkChannelList { get; set; } = new List<VM_WORKChannelInfo>();

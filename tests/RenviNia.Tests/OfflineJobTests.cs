@@ -41,8 +41,8 @@ namespace RenviNia.Tests
             DBHandler.InsertWorkList2DB(Setting.WorkList);
             foreach (VM_WORKInfo work in Setting.WorkList)
             {
-                JsonToObject.getWorkInfoList(Setting.CmptID, work.WordId);
-                DBHandler.InsertWorkDetail2DB(work.WordId, Setting.WorkDetail);
+                JsonToObject.getWorkInfoList(Setting.CmptID, work.WorkId);
+                DBHandler.InsertWorkDetail2DB(work.WorkId, Setting.WorkDetail);
             }
             Global.CMPT_ID = database;
             return database;
