@@ -512,8 +512,8 @@ namespace RenviNia.Model
                             JsonData niceDate = jd["person"];
                             string jsonString = niceDate.ToJson();
                             var vm_EnrollInfo = VM_InfoSetting.GetInstance();
-                            vm_EnrollInfo.EnrollInfo.IsCliam = jsonString.Contains("\"isCliam\"") ? niceDate["isCliam"].ToString() : "";
-                            vm_EnrollInfo.ClaimEnroll.IsClaim = vm_EnrollInfo.EnrollInfo.IsCliam;
+                            vm_EnrollInfo.EnrollInfo.IsClaim = jsonString.Contains("\"isCliam\"") ? niceDate["isCliam"].ToString() : "";
+                            vm_EnrollInfo.ClaimEnroll.IsClaim = vm_EnrollInfo.EnrollInfo.IsClaim;
                             vm_EnrollInfo.EnrollInfo.MemberName = jsonString.Contains("\"name\"") ? niceDate["name"].ToString() : "";
                             vm_EnrollInfo.EnrollInfo.RoadName = jsonString.Contains("\"road\"") ? niceDate["road"].ToString() : "";
                             vm_EnrollInfo.EnrollInfo.MarkNo = jsonString.Contains("\"markNo\"") ? niceDate["markNo"].ToString() : "";
@@ -560,8 +560,8 @@ namespace RenviNia.Model
                                 JsonData personInfo = niceDates[i];
                                 string jsonString = personInfo.ToJson();
                                 var vm_EnrollInfo = VM_InfoSetting.GetInstance();
-                                vm_EnrollInfo.EnrollInfo.IsCliam = jsonString.Contains("\"isCliam\"") ? personInfo["isCliam"].ToString() : "";
-                                vm_EnrollInfo.ClaimEnroll.IsClaim = vm_EnrollInfo.EnrollInfo.IsCliam;
+                                vm_EnrollInfo.EnrollInfo.IsClaim = jsonString.Contains("\"isCliam\"") ? personInfo["isCliam"].ToString() : "";
+                                vm_EnrollInfo.ClaimEnroll.IsClaim = vm_EnrollInfo.EnrollInfo.IsClaim;
                                 vm_EnrollInfo.EnrollInfo.MemberName = jsonString.Contains("\"name\"") ? personInfo["name"].ToString() : "";
                                 vm_EnrollInfo.EnrollInfo.RoadName = jsonString.Contains("\"road\"") ? personInfo["road"].ToString() : "";
                                 vm_EnrollInfo.EnrollInfo.MarkNo = jsonString.Contains("\"markNo\"") ? personInfo["markNo"].ToString() : "";
@@ -600,7 +600,7 @@ namespace RenviNia.Model
                                 }
 
                                 VM_EnrollInfo newEnrollInfo = new VM_EnrollInfo();
-                                newEnrollInfo.IsCliam = vm_EnrollInfo.EnrollInfo.IsCliam;
+                                newEnrollInfo.IsClaim = vm_EnrollInfo.EnrollInfo.IsClaim;
                                 newEnrollInfo.MemberName = vm_EnrollInfo.EnrollInfo.MemberName;
                                 newEnrollInfo.RoadName = vm_EnrollInfo.EnrollInfo.RoadName;
                                 newEnrollInfo.MarkNo = vm_EnrollInfo.EnrollInfo.MarkNo;

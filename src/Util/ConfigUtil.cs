@@ -283,7 +283,7 @@ namespace RenviNia.Util
                     for (int i = drPerson.Length - 1; i >= 0; --i)
                     {
                         //实体写入值
-                        info.EnrollInfo.IsCliam = "0";
+                        info.EnrollInfo.IsClaim = "0";
                         info.EnrollInfo.MemberName = drPerson[i]["name"].ToString();
                         info.EnrollInfo.RoadName = drPerson[i]["roadName"].ToString();
                         info.EnrollInfo.MarkNo = drPerson[i]["markNo"].ToString();
@@ -321,7 +321,7 @@ namespace RenviNia.Util
                             LogUtil.writeReadIdCardOrMarkNoLog(info.EnrollInfo.MarkNo, false);
 
                         VM_EnrollInfo enrollInfo = new VM_EnrollInfo();
-                        enrollInfo.IsCliam = info.EnrollInfo.IsCliam;
+                        enrollInfo.IsClaim = info.EnrollInfo.IsClaim;
                         enrollInfo.MemberName = info.EnrollInfo.MemberName;
                         enrollInfo.RoadName = info.EnrollInfo.RoadName;
                         enrollInfo.MarkNo = info.EnrollInfo.MarkNo;

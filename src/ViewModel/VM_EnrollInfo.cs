@@ -11,7 +11,7 @@ namespace RenviNia.ViewModel
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public string IsCliam { get; set; } = "";
+        public string IsClaim { get; set; } = "";
         public string MemberName { get; set; } = "";
         public string RoadName { get; set; } = "";
         public string MarkNo { get; set; } = "";
