@@ -268,7 +268,7 @@ namespace RenviNia.Model
                 Global.MainWindowVM.NewVersion = "";
                 Global.MainWindowVM.NewVersionUrl = "";
 
-                ViewModel.VM_InfoSetting vm_EnrollInfo = RenviNia.ViewModel.VM_InfoSetting.GetInstance();
+                VM_InfoSetting vm_InfoSetting = VM_InfoSetting.GetInstance();
 
                 string uri = string.Format("http://{0}/checkVersion.do?type=4&v={1}", Global.TIMER_URL, Global.MainWindowVM.Version);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
@@ -294,7 +294,7 @@ namespace RenviNia.Model
                     Global.MainWindowVM.NewVersionUrl = url.ToString();
                 }
 
-                ((ViewModel.VM_InfoSetting)vm_EnrollInfo).Message = "";
+                vm_InfoSetting.Message = "";
             }
             catch (Exception ex)
             {
@@ -311,7 +311,7 @@ namespace RenviNia.Model
 
             try
             {
-                ViewModel.VM_InfoSetting vm_EnrollInfo;
+                VM_InfoSetting vm_InfoSetting;
                 // The management account comes from the app config; left empty, there is none.
                 string managePhone = ConfigUtil.ReadAppConfig("ManagePhone");
                 if (managePhone != "" && managePhone == phone && ConfigUtil.ReadAppConfig("ManageName") == name)
@@ -324,9 +324,9 @@ namespace RenviNia.Model
                             DBHandler.LoadDBData();
                         }
 
-                        vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();
-                        vm_EnrollInfo.VerificationCdSevice = verificationCd;
-                        vm_EnrollInfo.BagUserId = "1";
+                        vm_InfoSetting = VM_InfoSetting.GetInstance();
+                        vm_InfoSetting.VerificationCdSevice = verificationCd;
+                        vm_InfoSetting.BagUserId = "1";
                         Global.IsLocalManageFlg = true;
                         return message;
                     }
@@ -349,9 +349,9 @@ namespace RenviNia.Model
                         return "系统错误，请联系管理员!";
                     }
 
-                    vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();
-                    vm_EnrollInfo.VerificationCdSevice = verificationCd;
-                    vm_EnrollInfo.BagUserId = bagUserid + "";
+                    vm_InfoSetting = VM_InfoSetting.GetInstance();
+                    vm_InfoSetting.VerificationCdSevice = verificationCd;
+                    vm_InfoSetting.BagUserId = bagUserid + "";
                     return message;
                 }
 
@@ -364,9 +364,9 @@ namespace RenviNia.Model
 
                 if (status.ToString() == "0")
                 {
-                    vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();
-                    vm_EnrollInfo.VerificationCdSevice = jd["verificationCd"].ToString();
-                    vm_EnrollInfo.BagUserId = jd["bagUserId"].ToString();
+                    vm_InfoSetting = VM_InfoSetting.GetInstance();
+                    vm_InfoSetting.VerificationCdSevice = jd["verificationCd"].ToString();
+                    vm_InfoSetting.BagUserId = jd["bagUserId"].ToString();
                 }
                 else
                 {
@@ -442,8 +442,8 @@ namespace RenviNia.Model
             }
 
 
-            var vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();
-            vm_EnrollInfo.WorkList = workInfoList;
+            var vm_InfoSetting = VM_InfoSetting.GetInstance();
+            vm_InfoSetting.WorkList = workInfoList;
         }
 
 
@@ -511,44 +511,44 @@ namespace RenviNia.Model
                         {
                             JsonData niceDate = jd["person"];
                             string jsonString = niceDate.ToJson();
-                            var vm_EnrollInfo = VM_InfoSetting.GetInstance();
-                            vm_EnrollInfo.EnrollInfo.IsClaim = jsonString.Contains("\"isCliam\"") ? niceDate["isCliam"].ToString() : "";
-                            vm_EnrollInfo.ClaimEnroll.IsClaim = vm_EnrollInfo.EnrollInfo.IsClaim;
-                            vm_EnrollInfo.EnrollInfo.MemberName = jsonString.Contains("\"name\"") ? niceDate["name"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.RoadName = jsonString.Contains("\"road\"") ? niceDate["road"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.MarkNo = jsonString.Contains("\"markNo\"") ? niceDate["markNo"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.IdentityNo = jsonString.Contains("\"idCard\"") ? niceDate["idCard"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.PhoneNo = jsonString.Contains("\"phoneNo\"") ? niceDate["phoneNo"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.EnrollId = jsonString.Contains("\"enrollId\"") ? niceDate["enrollId"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.ClothesSize = jsonString.Contains("\"clothesSize\"") ? niceDate["clothesSize"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.DeviceId = jsonString.Contains("\"deviceId\"") ? niceDate["deviceId"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.GpsId = jsonString.Contains("\"gpsId\"") ? niceDate["gpsId"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Remark = jsonString.Contains("\"remark\"") ? niceDate["remark"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Remark1 = jsonString.Contains("\"remark1\"") ? niceDate["remark1"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Remark2 = jsonString.Contains("\"remark2\"") ? niceDate["remark2"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Remark3 = jsonString.Contains("\"remark3\"") ? niceDate["remark3"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Remark4 = jsonString.Contains("\"remark4\"") ? niceDate["remark4"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Remark5 = jsonString.Contains("\"remark5\"") ? niceDate["remark5"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Remark6 = jsonString.Contains("\"remark6\"") ? niceDate["remark6"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Remark7 = jsonString.Contains("\"remark7\"") ? niceDate["remark7"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Remark8 = jsonString.Contains("\"remark8\"") ? niceDate["remark8"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Sex = jsonString.Contains("\"sex\"") ? niceDate["sex"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.PhotoUrl = jsonString.Contains("\"photoUrl\"") ? niceDate["photoUrl"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.PhotoSUrl = jsonString.Contains("\"photoSUrl\"") ? niceDate["photoSUrl"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.RoadId = jsonString.Contains("\"roadId\"") ? niceDate["roadId"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.Country = jsonString.Contains("\"country\"") ? niceDate["country"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.TeamId = jsonString.Contains("\"teamId\"") ? niceDate["teamId"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.TeamName = jsonString.Contains("\"teamName\"") ? niceDate["teamName"].ToString() : "";
-                            vm_EnrollInfo.EnrollInfo.PicUrl = jsonString.Contains("\"picUrl\"") ? niceDate["picUrl"].ToString() : "";
+                            var vm_InfoSetting = VM_InfoSetting.GetInstance();
+                            vm_InfoSetting.EnrollInfo.IsClaim = jsonString.Contains("\"isCliam\"") ? niceDate["isCliam"].ToString() : "";
+                            vm_InfoSetting.ClaimEnroll.IsClaim = vm_InfoSetting.EnrollInfo.IsClaim;
+                            vm_InfoSetting.EnrollInfo.MemberName = jsonString.Contains("\"name\"") ? niceDate["name"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.RoadName = jsonString.Contains("\"road\"") ? niceDate["road"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.MarkNo = jsonString.Contains("\"markNo\"") ? niceDate["markNo"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.IdentityNo = jsonString.Contains("\"idCard\"") ? niceDate["idCard"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.PhoneNo = jsonString.Contains("\"phoneNo\"") ? niceDate["phoneNo"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.EnrollId = jsonString.Contains("\"enrollId\"") ? niceDate["enrollId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.ClothesSize = jsonString.Contains("\"clothesSize\"") ? niceDate["clothesSize"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.DeviceId = jsonString.Contains("\"deviceId\"") ? niceDate["deviceId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.GpsId = jsonString.Contains("\"gpsId\"") ? niceDate["gpsId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark = jsonString.Contains("\"remark\"") ? niceDate["remark"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark1 = jsonString.Contains("\"remark1\"") ? niceDate["remark1"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark2 = jsonString.Contains("\"remark2\"") ? niceDate["remark2"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark3 = jsonString.Contains("\"remark3\"") ? niceDate["remark3"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark4 = jsonString.Contains("\"remark4\"") ? niceDate["remark4"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark5 = jsonString.Contains("\"remark5\"") ? niceDate["remark5"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark6 = jsonString.Contains("\"remark6\"") ? niceDate["remark6"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark7 = jsonString.Contains("\"remark7\"") ? niceDate["remark7"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark8 = jsonString.Contains("\"remark8\"") ? niceDate["remark8"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Sex = jsonString.Contains("\"sex\"") ? niceDate["sex"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.PhotoUrl = jsonString.Contains("\"photoUrl\"") ? niceDate["photoUrl"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.PhotoSUrl = jsonString.Contains("\"photoSUrl\"") ? niceDate["photoSUrl"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.RoadId = jsonString.Contains("\"roadId\"") ? niceDate["roadId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Country = jsonString.Contains("\"country\"") ? niceDate["country"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.TeamId = jsonString.Contains("\"teamId\"") ? niceDate["teamId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.TeamName = jsonString.Contains("\"teamName\"") ? niceDate["teamName"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.PicUrl = jsonString.Contains("\"picUrl\"") ? niceDate["picUrl"].ToString() : "";
 
                             //2014/11/10 记录读写器
                             if (!string.IsNullOrEmpty(identityNo))
                             {
-                                LogUtil.writeReadIdCardOrMarkNoLog(vm_EnrollInfo.EnrollInfo.MarkNo, true);
+                                LogUtil.writeReadIdCardOrMarkNoLog(vm_InfoSetting.EnrollInfo.MarkNo, true);
                             }
                             else
                             {
-                                LogUtil.writeReadIdCardOrMarkNoLog(vm_EnrollInfo.EnrollInfo.MarkNo, false);
+                                LogUtil.writeReadIdCardOrMarkNoLog(vm_InfoSetting.EnrollInfo.MarkNo, false);
                             }
                             return "";
                         }
@@ -559,74 +559,74 @@ namespace RenviNia.Model
                             {
                                 JsonData personInfo = niceDates[i];
                                 string jsonString = personInfo.ToJson();
-                                var vm_EnrollInfo = VM_InfoSetting.GetInstance();
-                                vm_EnrollInfo.EnrollInfo.IsClaim = jsonString.Contains("\"isCliam\"") ? personInfo["isCliam"].ToString() : "";
-                                vm_EnrollInfo.ClaimEnroll.IsClaim = vm_EnrollInfo.EnrollInfo.IsClaim;
-                                vm_EnrollInfo.EnrollInfo.MemberName = jsonString.Contains("\"name\"") ? personInfo["name"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.RoadName = jsonString.Contains("\"road\"") ? personInfo["road"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.MarkNo = jsonString.Contains("\"markNo\"") ? personInfo["markNo"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.IdentityNo = jsonString.Contains("\"idCard\"") ? personInfo["idCard"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.PhoneNo = jsonString.Contains("\"phoneNo\"") ? personInfo["phoneNo"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.EnrollId = jsonString.Contains("\"enrollId\"") ? personInfo["enrollId"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.ClothesSize = jsonString.Contains("\"clothesSize\"") ? personInfo["clothesSize"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.DeviceId = jsonString.Contains("\"deviceId\"") ? personInfo["deviceId"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.GpsId = jsonString.Contains("\"gpsId\"") ? personInfo["gpsId"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Remark = jsonString.Contains("\"remark\"") ? personInfo["remark"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Remark1 = jsonString.Contains("\"remark1\"") ? personInfo["remark1"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Remark2 = jsonString.Contains("\"remark2\"") ? personInfo["remark2"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Remark3 = jsonString.Contains("\"remark3\"") ? personInfo["remark3"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Remark4 = jsonString.Contains("\"remark4\"") ? personInfo["remark4"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Remark5 = jsonString.Contains("\"remark5\"") ? personInfo["remark5"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Remark6 = jsonString.Contains("\"remark6\"") ? personInfo["remark6"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Remark7 = jsonString.Contains("\"remark7\"") ? personInfo["remark7"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Remark8 = jsonString.Contains("\"remark8\"") ? personInfo["remark8"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Sex = jsonString.Contains("\"sex\"") ? personInfo["sex"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.PhotoUrl = jsonString.Contains("\"photoUrl\"") ? personInfo["photoUrl"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.PhotoSUrl = jsonString.Contains("\"photoSUrl\"") ? personInfo["photoSUrl"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.RoadId = jsonString.Contains("\"roadId\"") ? personInfo["roadId"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.Country = jsonString.Contains("\"country\"") ? personInfo["country"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.TeamId = jsonString.Contains("\"teamId\"") ? personInfo["teamId"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.TeamName = jsonString.Contains("\"teamName\"") ? personInfo["teamName"].ToString() : "";
-                                vm_EnrollInfo.EnrollInfo.PicUrl = jsonString.Contains("\"picUrl\"") ? personInfo["picUrl"].ToString() : "";
+                                var vm_InfoSetting = VM_InfoSetting.GetInstance();
+                                vm_InfoSetting.EnrollInfo.IsClaim = jsonString.Contains("\"isCliam\"") ? personInfo["isCliam"].ToString() : "";
+                                vm_InfoSetting.ClaimEnroll.IsClaim = vm_InfoSetting.EnrollInfo.IsClaim;
+                                vm_InfoSetting.EnrollInfo.MemberName = jsonString.Contains("\"name\"") ? personInfo["name"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.RoadName = jsonString.Contains("\"road\"") ? personInfo["road"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.MarkNo = jsonString.Contains("\"markNo\"") ? personInfo["markNo"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.IdentityNo = jsonString.Contains("\"idCard\"") ? personInfo["idCard"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.PhoneNo = jsonString.Contains("\"phoneNo\"") ? personInfo["phoneNo"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.EnrollId = jsonString.Contains("\"enrollId\"") ? personInfo["enrollId"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.ClothesSize = jsonString.Contains("\"clothesSize\"") ? personInfo["clothesSize"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.DeviceId = jsonString.Contains("\"deviceId\"") ? personInfo["deviceId"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.GpsId = jsonString.Contains("\"gpsId\"") ? personInfo["gpsId"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Remark = jsonString.Contains("\"remark\"") ? personInfo["remark"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Remark1 = jsonString.Contains("\"remark1\"") ? personInfo["remark1"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Remark2 = jsonString.Contains("\"remark2\"") ? personInfo["remark2"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Remark3 = jsonString.Contains("\"remark3\"") ? personInfo["remark3"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Remark4 = jsonString.Contains("\"remark4\"") ? personInfo["remark4"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Remark5 = jsonString.Contains("\"remark5\"") ? personInfo["remark5"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Remark6 = jsonString.Contains("\"remark6\"") ? personInfo["remark6"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Remark7 = jsonString.Contains("\"remark7\"") ? personInfo["remark7"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Remark8 = jsonString.Contains("\"remark8\"") ? personInfo["remark8"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Sex = jsonString.Contains("\"sex\"") ? personInfo["sex"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.PhotoUrl = jsonString.Contains("\"photoUrl\"") ? personInfo["photoUrl"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.PhotoSUrl = jsonString.Contains("\"photoSUrl\"") ? personInfo["photoSUrl"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.RoadId = jsonString.Contains("\"roadId\"") ? personInfo["roadId"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.Country = jsonString.Contains("\"country\"") ? personInfo["country"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.TeamId = jsonString.Contains("\"teamId\"") ? personInfo["teamId"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.TeamName = jsonString.Contains("\"teamName\"") ? personInfo["teamName"].ToString() : "";
+                                vm_InfoSetting.EnrollInfo.PicUrl = jsonString.Contains("\"picUrl\"") ? personInfo["picUrl"].ToString() : "";
 
                                 //2014/11/10 记录读写器
                                 if (!string.IsNullOrEmpty(identityNo))
                                 {
-                                    LogUtil.writeReadIdCardOrMarkNoLog(vm_EnrollInfo.EnrollInfo.MarkNo, true);
+                                    LogUtil.writeReadIdCardOrMarkNoLog(vm_InfoSetting.EnrollInfo.MarkNo, true);
                                 }
                                 else
                                 {
-                                    LogUtil.writeReadIdCardOrMarkNoLog(vm_EnrollInfo.EnrollInfo.MarkNo, false);
+                                    LogUtil.writeReadIdCardOrMarkNoLog(vm_InfoSetting.EnrollInfo.MarkNo, false);
                                 }
 
                                 VM_EnrollInfo newEnrollInfo = new VM_EnrollInfo();
-                                newEnrollInfo.IsClaim = vm_EnrollInfo.EnrollInfo.IsClaim;
-                                newEnrollInfo.MemberName = vm_EnrollInfo.EnrollInfo.MemberName;
-                                newEnrollInfo.RoadName = vm_EnrollInfo.EnrollInfo.RoadName;
-                                newEnrollInfo.MarkNo = vm_EnrollInfo.EnrollInfo.MarkNo;
-                                newEnrollInfo.IdentityNo = vm_EnrollInfo.EnrollInfo.IdentityNo;
-                                newEnrollInfo.PhoneNo = vm_EnrollInfo.EnrollInfo.PhoneNo;
-                                newEnrollInfo.EnrollId = vm_EnrollInfo.EnrollInfo.EnrollId;
-                                newEnrollInfo.ClothesSize = vm_EnrollInfo.EnrollInfo.ClothesSize;
-                                newEnrollInfo.DeviceId = vm_EnrollInfo.EnrollInfo.DeviceId;
-                                newEnrollInfo.GpsId = vm_EnrollInfo.EnrollInfo.GpsId;
-                                newEnrollInfo.Remark = vm_EnrollInfo.EnrollInfo.Remark;
-                                newEnrollInfo.Remark1 = vm_EnrollInfo.EnrollInfo.Remark1;
-                                newEnrollInfo.Remark2 = vm_EnrollInfo.EnrollInfo.Remark2;
-                                newEnrollInfo.Remark3 = vm_EnrollInfo.EnrollInfo.Remark3;
-                                newEnrollInfo.Remark4 = vm_EnrollInfo.EnrollInfo.Remark4;
-                                newEnrollInfo.Remark5 = vm_EnrollInfo.EnrollInfo.Remark5;
-                                newEnrollInfo.Remark6 = vm_EnrollInfo.EnrollInfo.Remark6;
-                                newEnrollInfo.Remark7 = vm_EnrollInfo.EnrollInfo.Remark7;
-                                newEnrollInfo.Remark8 = vm_EnrollInfo.EnrollInfo.Remark8;
-                                newEnrollInfo.Sex = vm_EnrollInfo.EnrollInfo.Sex;
-                                newEnrollInfo.PhotoUrl = vm_EnrollInfo.EnrollInfo.PhotoUrl;
-                                newEnrollInfo.PhotoSUrl = vm_EnrollInfo.EnrollInfo.PhotoSUrl;
-                                newEnrollInfo.RoadId = vm_EnrollInfo.EnrollInfo.RoadId;
-                                newEnrollInfo.Country = vm_EnrollInfo.EnrollInfo.Country;
-                                newEnrollInfo.TeamId = vm_EnrollInfo.EnrollInfo.TeamId;
-                                newEnrollInfo.TeamName = vm_EnrollInfo.EnrollInfo.TeamName;
-                                newEnrollInfo.PicUrl = vm_EnrollInfo.EnrollInfo.PicUrl;
+                                newEnrollInfo.IsClaim = vm_InfoSetting.EnrollInfo.IsClaim;
+                                newEnrollInfo.MemberName = vm_InfoSetting.EnrollInfo.MemberName;
+                                newEnrollInfo.RoadName = vm_InfoSetting.EnrollInfo.RoadName;
+                                newEnrollInfo.MarkNo = vm_InfoSetting.EnrollInfo.MarkNo;
+                                newEnrollInfo.IdentityNo = vm_InfoSetting.EnrollInfo.IdentityNo;
+                                newEnrollInfo.PhoneNo = vm_InfoSetting.EnrollInfo.PhoneNo;
+                                newEnrollInfo.EnrollId = vm_InfoSetting.EnrollInfo.EnrollId;
+                                newEnrollInfo.ClothesSize = vm_InfoSetting.EnrollInfo.ClothesSize;
+                                newEnrollInfo.DeviceId = vm_InfoSetting.EnrollInfo.DeviceId;
+                                newEnrollInfo.GpsId = vm_InfoSetting.EnrollInfo.GpsId;
+                                newEnrollInfo.Remark = vm_InfoSetting.EnrollInfo.Remark;
+                                newEnrollInfo.Remark1 = vm_InfoSetting.EnrollInfo.Remark1;
+                                newEnrollInfo.Remark2 = vm_InfoSetting.EnrollInfo.Remark2;
+                                newEnrollInfo.Remark3 = vm_InfoSetting.EnrollInfo.Remark3;
+                                newEnrollInfo.Remark4 = vm_InfoSetting.EnrollInfo.Remark4;
+                                newEnrollInfo.Remark5 = vm_InfoSetting.EnrollInfo.Remark5;
+                                newEnrollInfo.Remark6 = vm_InfoSetting.EnrollInfo.Remark6;
+                                newEnrollInfo.Remark7 = vm_InfoSetting.EnrollInfo.Remark7;
+                                newEnrollInfo.Remark8 = vm_InfoSetting.EnrollInfo.Remark8;
+                                newEnrollInfo.Sex = vm_InfoSetting.EnrollInfo.Sex;
+                                newEnrollInfo.PhotoUrl = vm_InfoSetting.EnrollInfo.PhotoUrl;
+                                newEnrollInfo.PhotoSUrl = vm_InfoSetting.EnrollInfo.PhotoSUrl;
+                                newEnrollInfo.RoadId = vm_InfoSetting.EnrollInfo.RoadId;
+                                newEnrollInfo.Country = vm_InfoSetting.EnrollInfo.Country;
+                                newEnrollInfo.TeamId = vm_InfoSetting.EnrollInfo.TeamId;
+                                newEnrollInfo.TeamName = vm_InfoSetting.EnrollInfo.TeamName;
+                                newEnrollInfo.PicUrl = vm_InfoSetting.EnrollInfo.PicUrl;
                                 enrollList.Add(newEnrollInfo);
                             }
                             return "";
@@ -755,7 +755,7 @@ namespace RenviNia.Model
                 }
             }
 
-            var vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();
+            var vm_InfoSetting = VM_InfoSetting.GetInstance();
 
             bool isOk = true;
             try
@@ -781,16 +781,16 @@ namespace RenviNia.Model
                     {
                         JsonData enrollInfo = jd["enrollList"];
 
-                        var item_list = vm_EnrollInfo.WorkDetail.Cmpt_item_list;
+                        var item_list = vm_InfoSetting.WorkDetail.Cmpt_item_list;
                         item_list = string.IsNullOrEmpty(item_list) ? "" : item_list;
                         var itemlist = new List<string>(item_list.Split(','));
 
-                        if (itemlist.IndexOf(vm_EnrollInfo.EnrollInfo.RoadId) == -1)
+                        if (itemlist.IndexOf(vm_InfoSetting.EnrollInfo.RoadId) == -1)
                         {
 
                             isOk = false;
                             string stillIsClaimStr_ = "该参赛队员不属于此工作项！";
-                            vm_EnrollInfo.EnrollInfo.Message = stillIsClaimStr_;
+                            vm_InfoSetting.EnrollInfo.Message = stillIsClaimStr_;
                             LogUtil.writeErrorLog(markNo + " [ " + enrollId + " ] " + stillIsClaimStr_);
                             return isOk;
 
@@ -831,7 +831,7 @@ namespace RenviNia.Model
                             {
                                 isOk = false;
                                 string stillIsClaimStr_ = "该参赛队员还有必须工作项[" + stillIsClaimStr + "]未进行！";
-                                vm_EnrollInfo.EnrollInfo.Message = stillIsClaimStr_;
+                                vm_InfoSetting.EnrollInfo.Message = stillIsClaimStr_;
                                 LogUtil.writeErrorLog(markNo + " [ " + enrollId + " ] " + stillIsClaimStr_);
                                 return isOk;
                             }
@@ -840,11 +840,11 @@ namespace RenviNia.Model
                         foreach (JsonData _jd in enrollInfo)
                         {
                             string enrollInfoJson = enrollInfo.ToJson();
-                            vm_EnrollInfo.ClaimEnroll.Name = enrollInfoJson.Contains("\"name\"") ? _jd["name"].ToString() : "";
-                            vm_EnrollInfo.ClaimEnroll.ItemName = enrollInfoJson.Contains("\"itemName\"") ? _jd["itemName"].ToString() : "";
-                            vm_EnrollInfo.ClaimEnroll.MarkNo = enrollInfoJson.Contains("\"markNo\"") ? _jd["markNo"].ToString() : "";
-                            vm_EnrollInfo.ClaimEnroll.EnrollId = enrollInfoJson.Contains("\"enrollId\"") ? _jd["enrollId"].ToString() : "";
-                            if (markNo == vm_EnrollInfo.ClaimEnroll.MarkNo && enrollId == vm_EnrollInfo.ClaimEnroll.EnrollId)
+                            vm_InfoSetting.ClaimEnroll.Name = enrollInfoJson.Contains("\"name\"") ? _jd["name"].ToString() : "";
+                            vm_InfoSetting.ClaimEnroll.ItemName = enrollInfoJson.Contains("\"itemName\"") ? _jd["itemName"].ToString() : "";
+                            vm_InfoSetting.ClaimEnroll.MarkNo = enrollInfoJson.Contains("\"markNo\"") ? _jd["markNo"].ToString() : "";
+                            vm_InfoSetting.ClaimEnroll.EnrollId = enrollInfoJson.Contains("\"enrollId\"") ? _jd["enrollId"].ToString() : "";
+                            if (markNo == vm_InfoSetting.ClaimEnroll.MarkNo && enrollId == vm_InfoSetting.ClaimEnroll.EnrollId)
                             {
                                 JsonData _jd2 = _jd["workList"];
                                 foreach (JsonData _jd3 in _jd2)
@@ -854,20 +854,20 @@ namespace RenviNia.Model
 
                                     if (workId == _workId && "0" == _isClaim)
                                     {
-                                        vm_EnrollInfo.ClaimEnroll.WorkName = enrollInfoJson.Contains("\"workName\"") ? _jd3["workName"].ToString() : "";
-                                        vm_EnrollInfo.ClaimEnroll.WorkId = enrollInfoJson.Contains("\"workId\"") ? _jd3["workId"].ToString() : "";
-                                        vm_EnrollInfo.ClaimEnroll.IsClaim = enrollInfoJson.Contains("\"isClaim\"") ? _jd3["isClaim"].ToString() : "";
-                                        vm_EnrollInfo.ClaimEnroll.ClaimTime = enrollInfoJson.Contains("\"claimTime\"") ? _jd3["claimTime"].ToString() : "";
-                                        vm_EnrollInfo.ClaimEnroll.OperatorName = enrollInfoJson.Contains("\"operatorName\"") ? _jd3["operatorName"].ToString() : "";
-                                        vm_EnrollInfo.ClaimEnroll.OperatorChannel = enrollInfoJson.Contains("\"operatorChannel\"") ? _jd3["operatorChannel"].ToString() : "";
-                                        vm_EnrollInfo.ClaimEnroll.OperatorRemark = enrollInfoJson.Contains("\"operatorRemark\"") ? _jd3["operatorRemark"].ToString() : "";
-                                        vm_EnrollInfo.ClaimEnroll.IsRepresent = enrollInfoJson.Contains("\"isRepresent\"") ? Convert.ToInt16(_jd3["isRepresent"].ToString()) : 0;
-                                        vm_EnrollInfo.ClaimEnroll.RemarkRepresent = enrollInfoJson.Contains("\"remarkRepresent\"") ? _jd3["remarkRepresent"].ToString() : "";
+                                        vm_InfoSetting.ClaimEnroll.WorkName = enrollInfoJson.Contains("\"workName\"") ? _jd3["workName"].ToString() : "";
+                                        vm_InfoSetting.ClaimEnroll.WorkId = enrollInfoJson.Contains("\"workId\"") ? _jd3["workId"].ToString() : "";
+                                        vm_InfoSetting.ClaimEnroll.IsClaim = enrollInfoJson.Contains("\"isClaim\"") ? _jd3["isClaim"].ToString() : "";
+                                        vm_InfoSetting.ClaimEnroll.ClaimTime = enrollInfoJson.Contains("\"claimTime\"") ? _jd3["claimTime"].ToString() : "";
+                                        vm_InfoSetting.ClaimEnroll.OperatorName = enrollInfoJson.Contains("\"operatorName\"") ? _jd3["operatorName"].ToString() : "";
+                                        vm_InfoSetting.ClaimEnroll.OperatorChannel = enrollInfoJson.Contains("\"operatorChannel\"") ? _jd3["operatorChannel"].ToString() : "";
+                                        vm_InfoSetting.ClaimEnroll.OperatorRemark = enrollInfoJson.Contains("\"operatorRemark\"") ? _jd3["operatorRemark"].ToString() : "";
+                                        vm_InfoSetting.ClaimEnroll.IsRepresent = enrollInfoJson.Contains("\"isRepresent\"") ? Convert.ToInt16(_jd3["isRepresent"].ToString()) : 0;
+                                        vm_InfoSetting.ClaimEnroll.RemarkRepresent = enrollInfoJson.Contains("\"remarkRepresent\"") ? _jd3["remarkRepresent"].ToString() : "";
                                         break;
                                     }
                                     else
                                     {
-                                        vm_EnrollInfo.ClaimEnroll.IsClaim = "1";
+                                        vm_InfoSetting.ClaimEnroll.IsClaim = "1";
                                     }
                                 }
                                 break;
@@ -877,7 +877,7 @@ namespace RenviNia.Model
                     else
                     {
                         isOk = false;
-                        vm_EnrollInfo.EnrollInfo.Message = "其他错误!";
+                        vm_InfoSetting.EnrollInfo.Message = "其他错误!";
                         LogUtil.writeErrorLog(jd["message"].ToString());
                     }
                 }
@@ -885,7 +885,7 @@ namespace RenviNia.Model
             catch (Exception ex)
             {
                 isOk = false;
-                vm_EnrollInfo.EnrollInfo.Message = "网络请求失败，请检查网络状态!";
+                vm_InfoSetting.EnrollInfo.Message = "网络请求失败，请检查网络状态!";
                 LogUtil.writeErrorLog("getEnrollClaimStatus:" + ex.Message);
             }
 
@@ -899,12 +899,12 @@ namespace RenviNia.Model
         public static bool getWorkInfoList(string cmptId, string workId)
         {
             Boolean isOk = true;
-            var vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();
+            var vm_InfoSetting = VM_InfoSetting.GetInstance();
 
             //读本地化时，直接跳过
             if (Global.IsReadLocalFlg)
             {
-                vm_EnrollInfo.WorkDetail = DBHandler.getGoodsFromDB(workId);
+                vm_InfoSetting.WorkDetail = DBHandler.getGoodsFromDB(workId);
                 return isOk;
             }
 
@@ -920,9 +920,9 @@ namespace RenviNia.Model
                     JsonData status = jd["status"];
                     if (status.ToString() == "0")
                     {
-                        vm_EnrollInfo.WorkDetail = new VM_WorkDetail();
-                        vm_EnrollInfo.WorkDetail.Work_show = jd["work_show"].ToString();
-                        vm_EnrollInfo.WorkDetail.Cmpt_item_list = jd["cmpt_item_list"].ToString();
+                        vm_InfoSetting.WorkDetail = new VM_WorkDetail();
+                        vm_InfoSetting.WorkDetail.Work_show = jd["work_show"].ToString();
+                        vm_InfoSetting.WorkDetail.Cmpt_item_list = jd["cmpt_item_list"].ToString();
 
                         List<VM_GOODSINFO> goodsList = new List<VM_GOODSINFO>();
                         JsonData jd_GoodsList = jd["goodsList"];
@@ -962,12 +962,12 @@ namespace RenviNia.Model
                                 goodsList.Add(g_Info);
                             }
                         }
-                        vm_EnrollInfo.WorkDetail.GoodsList = goodsList;
+                        vm_InfoSetting.WorkDetail.GoodsList = goodsList;
                     }
                     else
                     {
                         isOk = false;
-                        vm_EnrollInfo.EnrollInfo.Message = "其他错误!";
+                        vm_InfoSetting.EnrollInfo.Message = "其他错误!";
                         LogUtil.writeErrorLog(jd["message"].ToString());
                     }
                 }
@@ -975,7 +975,7 @@ namespace RenviNia.Model
             catch (Exception ex)
             {
                 isOk = false;
-                vm_EnrollInfo.EnrollInfo.Message = "网络请求失败，请检查网络状态!";
+                vm_InfoSetting.EnrollInfo.Message = "网络请求失败，请检查网络状态!";
                 LogUtil.writeErrorLog("getWorkInfoList:" + ex.Message);
             }
 
@@ -1063,7 +1063,7 @@ namespace RenviNia.Model
                 return true;
             }
 
-            var vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();
+            var vm_InfoSetting = VM_InfoSetting.GetInstance();
 
             try
             {
@@ -1086,13 +1086,13 @@ namespace RenviNia.Model
                     }
                     else
                     {
-                        vm_EnrollInfo.Message = "其他错误!";
+                        vm_InfoSetting.Message = "其他错误!";
                     }
                 }
             }
             catch (Exception ex)
             {
-                vm_EnrollInfo.Message = "网络请求失败，请检查网络状态!";
+                vm_InfoSetting.Message = "网络请求失败，请检查网络状态!";
                 LogUtil.writeErrorLog(ex.Message);
             }
 
@@ -1110,7 +1110,7 @@ namespace RenviNia.Model
                 return DBHandler.selectNotreceve(workId, startMarkNo);
             }
 
-            var vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();
+            var vm_InfoSetting = VM_InfoSetting.GetInstance();
             List<string> notreceveList = new List<string>();
             try
             {
@@ -1138,7 +1138,7 @@ namespace RenviNia.Model
                 LogUtil.writeErrorLog(ex.Message);
             }
 
-            vm_EnrollInfo.NotreceveList = notreceveList;
+            vm_InfoSetting.NotreceveList = notreceveList;
 
             if (notreceveList.Count <= 0)
                 return "";
@@ -1152,7 +1152,7 @@ namespace RenviNia.Model
         public static string getEnrollWorkInfoList(string cmptId, string keyword)
         {
             string message = "";
-            var vm_EnrollInfo = ViewModel.VM_InfoSetting.GetInstance();
+            var vm_InfoSetting = VM_InfoSetting.GetInstance();
             List<VM_ClaimEnroll> enrollList = new List<VM_ClaimEnroll>();
             try
             {
@@ -1193,7 +1193,7 @@ namespace RenviNia.Model
                         enrollList.Add(vm_ClaimEnroll);
                     }
 
-                    vm_EnrollInfo.ClaimEnrollSearchList = enrollList;
+                    vm_InfoSetting.ClaimEnrollSearchList = enrollList;
                     return message;
                 }
 
@@ -1264,7 +1264,7 @@ namespace RenviNia.Model
                 LogUtil.writeErrorLog(ex.Message);
             }
 
-            vm_EnrollInfo.ClaimEnrollSearchList = enrollList;
+            vm_InfoSetting.ClaimEnrollSearchList = enrollList;
 
             return message;
         }
