@@ -730,7 +730,7 @@ namespace RenviNia
         /// Starts out null. Check for null before reading it, and hold MemberInfoLock while doing
         /// so.
         /// </summary>
-        public static System.Data.DataTable MemberInfo = null;
+        public static DataTable MemberInfo = null;
         /// <summary>
         /// Both strings start empty, and an empty value means no database path has been set yet.
         /// </summary>
@@ -767,7 +767,7 @@ namespace RenviNia
         /// A non-generic Hashtable, so keys and values are untyped objects and callers must cast
         /// them. Its instance members are not safe for several concurrent writers.
         /// </summary>
-        public static System.Collections.Hashtable MemberInfoHashTable = new System.Collections.Hashtable();
+        public static Hashtable MemberInfoHashTable = new Hashtable();
 
 
         /// <summary>
@@ -782,7 +782,7 @@ namespace RenviNia
         /// <summary>
         /// 保存领取信息结果
         /// </summary>
-        public static System.Collections.Hashtable SaveClaimResultHashTable = new System.Collections.Hashtable();
+        public static Hashtable SaveClaimResultHashTable = new Hashtable();
 
 
 
@@ -958,11 +958,7 @@ namespace RenviNia
         /// </summary>
         public static List<VM_PrintFiled> PrintFieldList = new List<VM_PrintFiled>();
 
-        /// <summary>
-        /// Fully qualifies the List type even though System.Collections.Generic is already
-        /// imported. The result is the same type as in the line above.
-        /// </summary>
-        public static List<CertificateField> CertificateFieldList = new System.Collections.Generic.List<CertificateField>();
+        public static List<CertificateField> CertificateFieldList = new List<CertificateField>();
         /// <summary>
         /// 缓存照片  与模板相关  
         /// </summary>

@@ -63,16 +63,16 @@ namespace RenviNia.Model
                             {
                                 if (!strField.IsPrint) continue;
 
-                                AddFieldXMLElement(docMain, fieldslist, (CertificateField)strField);
-                                Global.CertificateFieldList.Add((CertificateField)strField);
+                                AddFieldXMLElement(docMain, fieldslist, strField);
+                                Global.CertificateFieldList.Add(strField);
                             }
                         }
                         else
                         {
                             if (!parentfield.IsPrint) continue;
 
-                            Global.CertificateFieldList.Add((CertificateField)parentfield);
-                            AddFieldXMLElement(docMain, fieldslist, (CertificateField)parentfield);
+                            Global.CertificateFieldList.Add(parentfield);
+                            AddFieldXMLElement(docMain, fieldslist, parentfield);
 
                         }
                     }

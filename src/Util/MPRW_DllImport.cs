@@ -278,7 +278,6 @@ namespace RenviNia.Util
                         for (i = 7; i < end; i++)
                         {
                             nBuffer = new byte[4];
-                            i = Convert.ToByte(i);
                             status = sd_UL_Read(m_hDev, i, nBuffer);
                             
                             // A page that fails to read is skipped, and the scan goes on with the
@@ -314,8 +313,7 @@ namespace RenviNia.Util
                             }
                         }
                         // result is empty when no marker was found.
-                        string amarkNo = ConfigUtil.HexStringToString(result);
-                        return amarkNo;
+                        return ConfigUtil.HexStringToString(result);
                     }
                     else
                     {

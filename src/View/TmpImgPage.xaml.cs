@@ -20,10 +20,10 @@ namespace RenviNia.View
             System.Windows.Controls.Image img = new System.Windows.Controls.Image();
             //VisualからBitmapを作成する
             int width = (int)Global.ScorePaperWidth;
-            int hight = (int)Global.ScorePaperHeight;
+            int height = (int)Global.ScorePaperHeight;
             // Passing 0 for both DPI values makes WPF use 96 DPI, so one pixel equals one
-            // device-independent unit. The casts truncate the paper size to whole pixels.
-            RenderTargetBitmap rtb = new RenderTargetBitmap((int)width, (int)hight, 0, 0, PixelFormats.Pbgra32);
+            // device-independent unit. The casts above truncate the paper size to whole pixels.
+            RenderTargetBitmap rtb = new RenderTargetBitmap(width, height, 0, 0, PixelFormats.Pbgra32);
             rtb.Render(_visual);
             img.Source = rtb;
             this.gd_main.Children.Add(img);

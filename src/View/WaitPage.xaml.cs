@@ -80,7 +80,7 @@ namespace RenviNia.View
         {
             BTN_Exit.Visibility = Visibility.Hidden;
             this.BTN_Cancel.Visibility = Visibility.Visible;
-            this.LBL_Message.Text = ((string)status).ToString();
+            this.LBL_Message.Text = (string)status;
         }
         /// <summary>
         /// Setting DialogResult closes the window; this works only when it was opened with

@@ -32,17 +32,16 @@ namespace RenviNia.ViewModel
 			{
 				"纵向"
 			};
-			// Type.GetType with throwOnError true makes a failed lookup throw here. Black is the
-			// only colour offered.
-			Type type = Type.GetType("System.Windows.Media.Colors, PresentationCore,Version=3.0.0.0, Culture=neutral,PublicKeyToken=31bf3856ad364e35", true, true);
+			// Black is the only colour offered.
+			Type type = typeof(System.Windows.Media.Colors);
 			this.SelectedColor = type.GetProperty("Black");
 			this.Colors = new PropertyInfo[]
 			{
 				this.SelectedColor
 			};
-			this.FontFamilys = Fonts.SystemFontFamilies.ToArray<FontFamily>();
+			this.FontFamilys = Fonts.SystemFontFamilies.ToArray();
 			 	using InstalledFontCollection installedFontCollection = new InstalledFontCollection();
-			this.FontFamilys = new FontFamily[installedFontCollection.Families.Count<System.Drawing.FontFamily>()];
+			this.FontFamilys = new FontFamily[installedFontCollection.Families.Count()];
 			foreach (System.Drawing.FontFamily fontFamily in installedFontCollection.Families)
 			{
 				Console.WriteLine(fontFamily.Name);
@@ -78,8 +77,7 @@ namespace RenviNia.ViewModel
 		/// </summary>
 		public bool UploadFieldSettingInfoTOServer()
 		{
-			bool flag = false;
-			return flag;
+			return false;
 		}
 
 		/// <summary>
@@ -550,15 +548,14 @@ namespace RenviNia.ViewModel
 				// when it is not ScorePaperName.
 				Size size1 = this.PageSizeDic[pagesize];
 				Size size2 = default(Size);
-				string text = orientation;
-				if (text != null)
+				if (orientation != null)
 				{
 					// 横向 (landscape) swaps width and height, so 210 x 297 becomes 297 x 210. 纵向
 					// (portrait) keeps the size. Any other or null value leaves the template at 0
 					// x 0.
-					if (!(text == "横向"))
+					if (orientation != "横向")
 					{
-						if (text == "纵向")
+						if (orientation == "纵向")
 						{
 							size2 = size1;
 						}
