@@ -62,7 +62,7 @@ namespace RenviNia.Model
 
                 Global.MemberInfo = tempMemberInfo;
 
-                string uri = string.Format("http://{0}/getHierarchyEnrolls.do?cmptId={1}", Global.TIMER_URL, Global.CMPT_ID);
+                string uri = string.Format(Global.URL_GETENROLLS, Global.TIMER_URL, Global.CMPT_ID);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
                 if ("error".Equals(jsonData))
                 {
@@ -162,7 +162,7 @@ namespace RenviNia.Model
             try
             {
                 //设置参数
-                string uri = string.Format("http://{0}/raceList/raceInfo.do?isBagType=1&orgId={1}&end={2}", Global.TIMER_URL, Global.ORG_ID, Global.DisEndCnt);
+                string uri = string.Format(Global.URL_RACEINFO, Global.TIMER_URL, Global.ORG_ID, Global.DisEndCnt);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
                 if (!"error".Equals(jsonData))
                 {
@@ -270,7 +270,7 @@ namespace RenviNia.Model
 
                 VM_InfoSetting vm_InfoSetting = VM_InfoSetting.GetInstance();
 
-                string uri = string.Format("http://{0}/checkVersion.do?type=4&v={1}", Global.TIMER_URL, Global.MainWindowVM.Version);
+                string uri = string.Format(Global.URL_VERSION, Global.TIMER_URL, Global.MainWindowVM.Version);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
                 if ("error".Equals(jsonData))
                 {
@@ -355,7 +355,7 @@ namespace RenviNia.Model
                     return message;
                 }
 
-                string uri = String.Format("http://{0}/bagwork/sendVerificationCd.do", Global.TIMER_URL);
+                string uri = String.Format(Global.URL_VFCODE, Global.TIMER_URL);
                 string param = String.Format("phone={0}&name={1}&verificationCd={2}", phone, name, verificationCd);
                 string jsonData = HttpClass.Post(param, uri);
 
@@ -392,7 +392,7 @@ namespace RenviNia.Model
             try
             {
                 //设置参数
-                string uri = String.Format("http://{0}/bagwork/workList.do?cmptId={1}", Global.TIMER_URL, cmptId);
+                string uri = String.Format(Global.URL_WORKCHANNELLIST, Global.TIMER_URL, cmptId);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
                 if (!"error".Equals(jsonData))
                 {
@@ -463,7 +463,7 @@ namespace RenviNia.Model
             {
                 Boolean isOk = false;
                 //设置参数
-                string uri = String.Format("http://{0}/getPersonInfo.do?isMutli=1&cmptId={1}&workId={2}", Global.TIMER_URL, cmptId, workId);
+                string uri = String.Format(Global.URL_GETRUNNERINFO, Global.TIMER_URL, cmptId, workId);
                 if (!string.IsNullOrEmpty(identityNo))
                 {
                     isOk = true;
@@ -695,7 +695,7 @@ namespace RenviNia.Model
             if (string.IsNullOrEmpty(scoreCmptId))
                 scoreCmptId = cmptId;
 
-            var url = string.Format("http://{0}/getCmptScoreByMarkNo2Print.do?cmptId={1}&markNo={2}",
+            var url = string.Format(Global.URL_GETSCOREBYMARKNO,
                         Global.TIMER_URL, scoreCmptId, markNo);
             var json = HttpClass.readURLContent(url, 5000);
 
@@ -771,7 +771,7 @@ namespace RenviNia.Model
                 string stillIsClaimStr = "";
 
                 //取得参赛者状态
-                string uri = string.Format("http://{0}/bagwork/getEnrollWorkInfo.do?isWhole=1&cmptId={1}&keyword={2}", Global.TIMER_URL, cmptId, markNo);
+                string uri = string.Format(Global.URL_ENROLLCLAIMSTATUS, Global.TIMER_URL, cmptId, markNo);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
                 if (!"error".Equals(jsonData))
                 {
@@ -911,7 +911,7 @@ namespace RenviNia.Model
             try
             {
                 //取得领包科目道具列表
-                string uri = string.Format("http://{0}/bagwork/workInfo.do?cmptId={1}&workId={2}", Global.TIMER_URL, cmptId, workId);
+                string uri = string.Format(Global.URL_GETWORKINFOLIST, Global.TIMER_URL, cmptId, workId);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
 
                 if (!"error".Equals(jsonData))
@@ -1000,7 +1000,7 @@ namespace RenviNia.Model
                 string claim_time = dt.ToString("yyyy-MM-dd HH:mm:ss");
 
                 //二期开发,修改这个地方始终为领包表主键为关联键
-                request_url = string.Format("http://{0}/bagwork/mergeEnrollClaim.do?cmptId={1}&workId={2}&enrollId={3}&bagUserid={4}&workChannel={5}&itemId={6}",
+                request_url = string.Format(Global.URL_MERGEENROLLCLAIM,
                 Global.TIMER_URL, cmptId, workId, enrollId, bagUserid, workChannel, roadId);
                 param = string.Format("&remark={0}&claim_time={1}&isRepresent={2}&claim_remarkRepresent={3}&goodsList={4}",
                         Uri.EscapeDataString(remark), claim_time, isRepresent, Uri.EscapeDataString(remarkRepresent), goodsData);
@@ -1068,7 +1068,7 @@ namespace RenviNia.Model
             try
             {
                 //道具存在信息检索
-                string uri = string.Format("http://{0}/baggoods/existInfo.do?cmptId={1}&goodsId={2}&goodsModel={3}&enrollId={4}&enrollField={5}",
+                string uri = string.Format(Global.URL_GOODSMODELEXIST,
                         Global.TIMER_URL, cmptId, goodsId, goodsModel, enrollId, enrollField);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
 
@@ -1115,7 +1115,7 @@ namespace RenviNia.Model
             try
             {
                 //停止领取包裹检索
-                string uri = string.Format("http://{0}/statistics/getNotreceve.do?cmptId={1}&workId={2}&startMarkNo={3}",
+                string uri = string.Format(Global.URL_GETNOTRECEVELIST,
                                         Global.TIMER_URL, cmptId, workId, startMarkNo);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
 
@@ -1198,7 +1198,7 @@ namespace RenviNia.Model
                 }
 
                 //参赛者信息
-                string uri = String.Format("http://{0}/bagwork/getEnrollWorkInfo.do?isWhole=0&cmptId={1}&keyword={2}", Global.TIMER_URL, cmptId, keyword);
+                string uri = String.Format(Global.URL_GETENROLLWORKINFOLIST, Global.TIMER_URL, cmptId, keyword);
                 string jsonData = HttpClass.readURLContent(uri, 5000);
 
                 if (!"error".Equals(jsonData))
@@ -1291,7 +1291,7 @@ namespace RenviNia.Model
             try
             {
                 string passWord_url = UrlEncode(passWord);
-                string uri = String.Format("http://{0}/system/login",Global.LOGIN_URL);
+                string uri = String.Format(Global.URL_LOGIN,Global.LOGIN_URL);
                 string param = String.Format("phone={0}&pwd={1}", userName, passWord_url);
                 Console.WriteLine(uri);
                 string jsonData = HttpClass.Post(param, uri);
@@ -1345,7 +1345,7 @@ namespace RenviNia.Model
                         else
                         {
                             //服务器端按报名ID删除该参赛者领包记录
-                            string uri = string.Format("http://{0}/bagwork/mergeEnrollClaim.do?delType=9&cmptId={1}&workId={2}&enrollId={3}&bagUserid=1&workChannel=1&goodsList=1&workChannel=1",
+                            string uri = string.Format(Global.URL_DELETEENROLLCLAIM,
                                                     Global.TIMER_URL, Global.CMPT_ID, enroll.WorkId, enroll.EnrollId);
                             string jsonData = HttpClass.readURLContent(uri, 5000);
 

@@ -521,7 +521,7 @@ namespace RenviNia.Util
             string strMessage = "";
             try
             {
-                string geturl = string.Format("http://{0}/bagwork/sendVerificationCd.do", Global.TIMER_URL);
+                string geturl = string.Format(Global.URL_VFCODE, Global.TIMER_URL);
                 string getdata = String.Format("autoLogin=1&phone={0}&name={1}&verificationCd={2}", phone, phone, vercd);
                 string data = HttpClass.Post(getdata, geturl);
                 JsonData get_Mes = JsonMapper.ToObject(data);
