@@ -193,7 +193,7 @@ namespace RenviNia.Util
                     if (MPRW_APIRUN_FLG)
                         getMarkNoInfo();
                 }
-                System.Threading.Thread.Sleep(2000);
+                System.Threading.Thread.Sleep(Global.THREAD_WAITTIME);
             }
         }
         #endregion

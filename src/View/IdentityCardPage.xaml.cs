@@ -69,7 +69,7 @@ namespace RenviNia.View
             Global.IsReadRepresentCardId = false;
 
             BTN_Validate.Content = "验   证";
-            if (Global.ACTIVE_TAG == "identityCardPage" || Global.ACTIVE_TAG == "markNoPage")
+            if (Global.ACTIVE_TAG == Global.CONST_TAG_IDENTITYCARD || Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO)
             {
                 RowDefinitionEnrollUser.Height = new GridLength(50, GridUnitType.Pixel);
                 GridRowEnrollUser.Visibility = Visibility.Visible;
@@ -81,7 +81,7 @@ namespace RenviNia.View
 
                 Global.MainWindowVM.ReaderStatusSFZ = "";
             }
-            else if (Global.ACTIVE_TAG == "representPage")
+            else if (Global.ACTIVE_TAG == Global.CONST_TAG_REPRESENT)
             {
                 RowDefinitionEnrollUser.Height = new GridLength(0, GridUnitType.Pixel);
                 GridRowEnrollUser.Visibility = Visibility.Collapsed;
@@ -134,7 +134,7 @@ namespace RenviNia.View
         {
             VM_InfoSetting setting = VM_InfoSetting.GetInstance();
             setting.EnrollInfo = new VM_EnrollInfo();
-            if (Global.ACTIVE_TAG == "representPage")
+            if (Global.ACTIVE_TAG == Global.CONST_TAG_REPRESENT)
             {
                 setting.EnrollInfo.IsRepresent = 1;
             }
@@ -212,16 +212,16 @@ namespace RenviNia.View
             _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
             //参赛号码一栏
             string labelCtl = "身份证号或参赛号码";
-            if (Global.ACTIVE_TAG == "markNoPage")
+            if (Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO)
             {
                 labelCtl = "参赛号码";
             }
-            if (Global.ACTIVE_TAG == "identityCardPage" || Global.ACTIVE_TAG == "markNoPage")
+            if (Global.ACTIVE_TAG == Global.CONST_TAG_IDENTITYCARD || Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO)
             {
                 if (this.IdentityCard.Text == "")
                 {
                     //一键换下一个按钮操作
-                    if (Global.ACTIVE_TAG == "markNoPage" && Global.IsAutoCircleMarkNo)
+                    if (Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO && Global.IsAutoCircleMarkNo)
                     {
                         // With an empty box in circular mode, the first unclaimed race number is
                         // fetched; an empty result means none are left.
@@ -251,17 +251,17 @@ namespace RenviNia.View
             string strCardNo ="";
             string strMarkNo = "";
             
-            if (Global.ACTIVE_TAG == "identityCardPage")
+            if (Global.ACTIVE_TAG == Global.CONST_TAG_IDENTITYCARD)
             {
                 strCardNo =this.IdentityCard.Text;
                 strMarkNo = this.IdentityCard.Text;
             }
-            else if (Global.ACTIVE_TAG == "markNoPage")
+            else if (Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO)
             {
                 strCardNo = "";
                 strMarkNo = this.IdentityCard.Text;
             }
-            else if (Global.ACTIVE_TAG == "representPage")
+            else if (Global.ACTIVE_TAG == Global.CONST_TAG_REPRESENT)
             {
                 if (string.IsNullOrEmpty(RepresentIdentityCard.Text))
                 {
@@ -834,7 +834,7 @@ namespace RenviNia.View
                 }
 
                 //验证输入框与获取的选手是否一致
-                if (Global.ACTIVE_TAG == "identityCardPage")
+                if (Global.ACTIVE_TAG == Global.CONST_TAG_IDENTITYCARD)
                 {
                     if (this.IdentityCard.Text != setting.EnrollInfo.IdentityNo && this.IdentityCard.Text != setting.EnrollInfo.MarkNo)
                     {
@@ -845,7 +845,7 @@ namespace RenviNia.View
                          return;
                     }
                 }
-                else if (Global.ACTIVE_TAG == "markNoPage")
+                else if (Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO)
                 {
                     if (this.IdentityCard.Text != setting.EnrollInfo.MarkNo)
                     {
@@ -856,7 +856,7 @@ namespace RenviNia.View
                         return;
                     }
                 }
-                else if (Global.ACTIVE_TAG == "representPage")
+                else if (Global.ACTIVE_TAG == Global.CONST_TAG_REPRESENT)
                 {
                     if (this.EnrollIdentityCard.Text != setting.EnrollInfo.IdentityNo && this.EnrollIdentityCard.Text != setting.EnrollInfo.MarkNo)
                     {
@@ -985,12 +985,12 @@ namespace RenviNia.View
 
                 LogUtil.ConsoleNowTime("保存前");
                 string remarkRepresent = "";
-                if (Global.ACTIVE_TAG == "identityCardPage" || Global.ACTIVE_TAG == "markNoPage")
+                if (Global.ACTIVE_TAG == Global.CONST_TAG_IDENTITYCARD || Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO)
                 {
                     setting.EnrollInfo.IsRepresent = 0;
                     remarkRepresent = "";
                 }
-                else if (Global.ACTIVE_TAG == "representPage")
+                else if (Global.ACTIVE_TAG == Global.CONST_TAG_REPRESENT)
                 {
                     setting.EnrollInfo.IsRepresent = 1;
                     string name = setting.RepresentInfo.ReadName;
@@ -1065,7 +1065,7 @@ namespace RenviNia.View
                 IdentityCard_ClearRight();
                 this.IdentityCard.Text = "";
                 //保存成功后跳转到下一个领取选手
-                if (Global.ACTIVE_TAG == "markNoPage" && Global.IsAutoCircleMarkNo)
+                if (Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO && Global.IsAutoCircleMarkNo)
                 {
                     setting.ClaimFinish(cacheCardNo);
                     MessageBoxResult result = MessageBox.Show("警告！确定要自动加载下一个未领选手吗？", "消息提示", MessageBoxButton.OKCancel, MessageBoxImage.Question);
@@ -1109,7 +1109,7 @@ namespace RenviNia.View
 
                 // After a proxy claim, OK keeps the proxy's ID for the next runner; Cancel clears
                 // both boxes.
-                if (Global.ACTIVE_TAG == "representPage")
+                if (Global.ACTIVE_TAG == Global.CONST_TAG_REPRESENT)
                 {
                     MessageBoxResult result = MessageBox.Show("警告！此代领者继续代领其他人吗？", "消息提示", MessageBoxButton.OKCancel, MessageBoxImage.Question);
                     if (result == MessageBoxResult.OK)
@@ -1288,8 +1288,8 @@ namespace RenviNia.View
                         deviceIdChange(outDeviceId);
                         Console.WriteLine("读到的超高频：" + outDeviceId);
                     }
-                    else if (Global.ACTIVE_TAG == "identityCardPage"
-                       || Global.ACTIVE_TAG == "markNoPage" || Global.ACTIVE_TAG == "representPage")
+                    else if (Global.ACTIVE_TAG == Global.CONST_TAG_IDENTITYCARD
+                       || Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO || Global.ACTIVE_TAG == Global.CONST_TAG_REPRESENT)
                     {
                         Global.MainWindowVM.ReaderStatusNFC = string.Format("连接失败 - {0}", "NFC手环/超高频读卡器");
                         Console.WriteLine("请连接读卡器");
@@ -1306,7 +1306,7 @@ namespace RenviNia.View
                         emptyIdCnt = 0;
                     }
 
-                    if (emptyIdCnt >= 4)
+                    if (emptyIdCnt >= Global.THREAD_AGAINCNT)
                     {
                         emptyIdCnt = 0;
                         if (NFC_RUN_FLG)
@@ -1322,7 +1322,7 @@ namespace RenviNia.View
                     }
                     // Each pass sleeps 2 s, so in the best case a chip is picked up within about 2
                     // s of being presented.
-                    Thread.Sleep(2000);
+                    Thread.Sleep(Global.THREAD_WAITTIME);
 
                     
                 }
@@ -1366,7 +1366,7 @@ namespace RenviNia.View
                             cacheCID = "";
                         }
                     }
-                    Thread.Sleep(2000);
+                    Thread.Sleep(Global.THREAD_WAITTIME);
                 }
                 catch (Exception ex)
                 {
@@ -1380,7 +1380,7 @@ namespace RenviNia.View
         {
             if (cid != null && !string.IsNullOrEmpty(cid.ToString()))
             {
-                if (Global.ACTIVE_TAG == "identityCardPage" || Global.ACTIVE_TAG == "markNoPage")
+                if (Global.ACTIVE_TAG == Global.CONST_TAG_IDENTITYCARD || Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO)
                 {
                     // Clearing first resets EnrollInfo and both panes, so details of the previous
                     // runner never stay on screen next to the newly read card.
@@ -1392,7 +1392,7 @@ namespace RenviNia.View
                     IdentityCard_Chk("0");
                     this.IdentityCard.Focus();
                 }
-                else if (Global.ACTIVE_TAG == "representPage")
+                else if (Global.ACTIVE_TAG == Global.CONST_TAG_REPRESENT)
                 {
                     if (Global.IsReadRepresentCardId)
                     {

@@ -220,7 +220,7 @@ namespace RenviNia.View
 
                 // Navigation is left to whoever handles changeNextTag; nothing moves the page if
                 // no handler is attached.
-                changeNextTag("workSelectPage");
+                changeNextTag(Global.CONST_TAG_WORKSEL);
             }
             else
             {

@@ -275,7 +275,7 @@ namespace RenviNia.View
             {
                 // Switches to the ID card check step. An exception here is only written to the
                 // console, and the page stays open.
-                changeNextTag("identityCardPage");
+                changeNextTag(Global.CONST_TAG_IDENTITYCARD);
             }
             catch (Exception err)
             {
