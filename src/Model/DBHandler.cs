@@ -681,7 +681,7 @@ namespace RenviNia.Model
             {
                 LogUtil.writeErrorLog("InsertClaim：" + ex.Message);
                 // Returns "" on success and a user-facing message on failure.
-                return "系统错误，请联系管理员!";
+                return Global.MSG_CONT_SYS_NG;
             }
 
         }

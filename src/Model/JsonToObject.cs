@@ -346,7 +346,7 @@ namespace RenviNia.Model
                     string result = DBHandler.InsertBagUser(phone, name, verificationCd, bagUserid);
                     if (string.IsNullOrEmpty(result))
                     {
-                        return "系统错误，请联系管理员!";
+                        return Global.MSG_CONT_SYS_NG;
                     }
 
                     vm_InfoSetting = VM_InfoSetting.GetInstance();
@@ -375,7 +375,7 @@ namespace RenviNia.Model
             }
             catch (Exception ex)
             {
-                message = "网络请求失败，请检查网络状态!";
+                message = Global.MSG_CONT_WWW_NG;
                 LogUtil.writeErrorLog("getVerificationCd:" + ex.Message);
             }
 
@@ -486,7 +486,7 @@ namespace RenviNia.Model
                 }
                 if (!isOk)
                 {
-                    return "获取参赛者信息条件不足!";
+                    return Global.MSG_CONT_READRUNNERINFO_WHERE;
                 }
                 string jsonData = HttpClass.readURLContent(uri, 5000);
                 if (!"error".Equals(jsonData))
@@ -652,7 +652,7 @@ namespace RenviNia.Model
                 return "系统错误:" + ex.Message;
             }
 
-            return "获取参赛者信息失败!";
+            return Global.MSG_CONT_READRUNNERINFO;
         }
 
         /**
@@ -877,7 +877,7 @@ namespace RenviNia.Model
                     else
                     {
                         isOk = false;
-                        vm_InfoSetting.EnrollInfo.Message = "其他错误!";
+                        vm_InfoSetting.EnrollInfo.Message = Global.MSG_CONT_OTHER_NG;
                         LogUtil.writeErrorLog(jd["message"].ToString());
                     }
                 }
@@ -885,7 +885,7 @@ namespace RenviNia.Model
             catch (Exception ex)
             {
                 isOk = false;
-                vm_InfoSetting.EnrollInfo.Message = "网络请求失败，请检查网络状态!";
+                vm_InfoSetting.EnrollInfo.Message = Global.MSG_CONT_WWW_NG;
                 LogUtil.writeErrorLog("getEnrollClaimStatus:" + ex.Message);
             }
 
@@ -967,7 +967,7 @@ namespace RenviNia.Model
                     else
                     {
                         isOk = false;
-                        vm_InfoSetting.EnrollInfo.Message = "其他错误!";
+                        vm_InfoSetting.EnrollInfo.Message = Global.MSG_CONT_OTHER_NG;
                         LogUtil.writeErrorLog(jd["message"].ToString());
                     }
                 }
@@ -975,7 +975,7 @@ namespace RenviNia.Model
             catch (Exception ex)
             {
                 isOk = false;
-                vm_InfoSetting.EnrollInfo.Message = "网络请求失败，请检查网络状态!";
+                vm_InfoSetting.EnrollInfo.Message = Global.MSG_CONT_WWW_NG;
                 LogUtil.writeErrorLog("getWorkInfoList:" + ex.Message);
             }
 
@@ -1086,13 +1086,13 @@ namespace RenviNia.Model
                     }
                     else
                     {
-                        vm_InfoSetting.Message = "其他错误!";
+                        vm_InfoSetting.Message = Global.MSG_CONT_OTHER_NG;
                     }
                 }
             }
             catch (Exception ex)
             {
-                vm_InfoSetting.Message = "网络请求失败，请检查网络状态!";
+                vm_InfoSetting.Message = Global.MSG_CONT_WWW_NG;
                 LogUtil.writeErrorLog(ex.Message);
             }
 
@@ -1253,14 +1253,14 @@ namespace RenviNia.Model
                     }
                     else
                     {
-                        message = "其他错误!";
+                        message = Global.MSG_CONT_OTHER_NG;
                         LogUtil.writeErrorLog(jd["message"].ToString());
                     }
                 }
             }
             catch (Exception ex)
             {
-                message = "网络请求失败，请检查网络状态!";
+                message = Global.MSG_CONT_WWW_NG;
                 LogUtil.writeErrorLog(ex.Message);
             }
 

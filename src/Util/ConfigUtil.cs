@@ -270,7 +270,7 @@ namespace RenviNia.Util
 
                 if (isWhere == false)
                 {
-                    return "获取参赛者信息条件不足!";
+                    return Global.MSG_CONT_READRUNNERINFO_WHERE;
                 }
 
 
@@ -352,7 +352,7 @@ namespace RenviNia.Util
                     return "";//返回结果
                 }
                 LogUtil.writeErrorLog("not exist info");//ERROR
-                return "获取参赛者信息失败!";//返回结果
+                return Global.MSG_CONT_READRUNNERINFO;//返回结果
             }
             catch (Exception ex)
             {

@@ -323,7 +323,7 @@ namespace RenviNia.Util
                 catch (System.Exception ex)
                 {
                     Console.WriteLine("------------" + ex.Message);
-                    vm_infoSetting.Message = "其他错误 - 读卡失败!";
+                    vm_infoSetting.Message = Global.MSG_CONT_READCARD_NG;
                     LogUtil.writeErrorLog(ex.Message);
                 }
             }
@@ -332,7 +332,7 @@ namespace RenviNia.Util
                 // Catches failures of OpenRF and MF_HLRequest and handles them the same way as the
                 // inner catch.
                 Console.WriteLine("------------" + ex.Message);
-                vm_infoSetting.Message = "其他错误 - 读卡失败!";
+                vm_infoSetting.Message = Global.MSG_CONT_READCARD_NG;
                 LogUtil.writeErrorLog(ex.Message);
             }
             // An empty string covers both "no tag" and "read failed", so callers cannot tell them

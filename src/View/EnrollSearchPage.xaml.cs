@@ -65,7 +65,7 @@ namespace RenviNia.View
                 MessageBox.Show("请输入号码牌/姓名/手机号!");
                 return;
             }
-            _syncContext.Post(new SendOrPostCallback(UpdateMessageStatus), "正在处理，请稍后...");
+            _syncContext.Post(new SendOrPostCallback(UpdateMessageStatus), Global.MSG_CONT_RUNNING);
             canvas1.Children.Clear();
 
             double width = canvas1.ActualWidth;
@@ -288,7 +288,7 @@ namespace RenviNia.View
                 return;
             }
             BTN_Delete.Visibility = Visibility.Hidden;
-            _syncContext.Post(new SendOrPostCallback(UpdateMessageStatus), "正在处理，请稍后...");
+            _syncContext.Post(new SendOrPostCallback(UpdateMessageStatus), Global.MSG_CONT_RUNNING);
 
             VM_InfoSetting setting = VM_InfoSetting.GetInstance();
             List<VM_ClaimEnroll> enrollList = setting.ClaimEnrollSearchList;

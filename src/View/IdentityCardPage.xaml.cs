@@ -208,7 +208,7 @@ namespace RenviNia.View
         {
             VM_InfoSetting setting = VM_InfoSetting.GetInstance();
             setting.EnrollInfo.ClaimType = claimType;
-            setting.EnrollInfo.Message = "正在处理，请稍后...";
+            setting.EnrollInfo.Message = Global.MSG_CONT_RUNNING;
             _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
             //参赛号码一栏
             string labelCtl = "身份证号或参赛号码";
@@ -240,7 +240,7 @@ namespace RenviNia.View
                     }
                     else
                     {
-                        MessageBox.Show(string.Format("{0}必须输入!", labelCtl));
+                        MessageBox.Show(string.Format(Global.MSG_CONT_MUST, labelCtl));
                         setting.EnrollInfo.Message = "";
                         _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
                         return;
@@ -285,7 +285,7 @@ namespace RenviNia.View
                 strCardNo, null, strMarkNo, null,out enrollList);
             if (!string.IsNullOrEmpty(msgString))
             {
-                setting.EnrollInfo.Message = "获取参赛者信息失败!" + msgString;
+                setting.EnrollInfo.Message = Global.MSG_CONT_READRUNNERINFO + msgString;
                 _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
                 return;
             }
@@ -320,7 +320,7 @@ namespace RenviNia.View
         {
             VM_InfoSetting setting = VM_InfoSetting.GetInstance();
             setting.EnrollInfo.ClaimType = claimType;
-            setting.EnrollInfo.Message = "正在处理，请稍后...";
+            setting.EnrollInfo.Message = Global.MSG_CONT_RUNNING;
             _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
             // enrollList is used as a stack: the last entry is the current runner, and
             // saveEnrollClaim removes it after a successful save before loading the next one.
@@ -343,7 +343,7 @@ namespace RenviNia.View
         private bool resetLeftRight(bool isAgainFlg)
         {
             VM_InfoSetting setting = VM_InfoSetting.GetInstance();
-            setting.EnrollInfo.Message = "正在处理，请稍后...";
+            setting.EnrollInfo.Message = Global.MSG_CONT_RUNNING;
             _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
             // Order matters: the right side is cleared and rebuilt first because showGoods may
             // load ClaimEnroll and set Remark3. The left side is drawn after that so it shows the
@@ -867,7 +867,7 @@ namespace RenviNia.View
                         return;
                     }
                 }
-                setting.EnrollInfo.Message = @"正在处理，请稍后...";
+                setting.EnrollInfo.Message = Global.MSG_CONT_RUNNING;
                 _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
 
                 //1.先验证数据
@@ -897,7 +897,7 @@ namespace RenviNia.View
                             ComboBox tmpCmp = canvas1.FindName("combox_" + goodsID) as ComboBox;
                             if (tmpCmp.SelectedValue == null)
                             {
-                                string selectTxt = string.Format("{0}必须选择!", item.Goods_name);
+                                string selectTxt = string.Format(Global.MSG_CONT_MUSTSELECT, item.Goods_name);
                                 setting.EnrollInfo.Message = selectTxt;
                                 _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
                                 MessageBox.Show(selectTxt);
@@ -935,7 +935,7 @@ namespace RenviNia.View
                             TextBox tmpTbx = canvas1.FindName("textbox_" + goodsID) as TextBox;
                             if (string.IsNullOrEmpty(tmpTbx.Text))
                             {
-                                string selectTxt = string.Format("{0}必须输入!", item.Goods_name);
+                                string selectTxt = string.Format(Global.MSG_CONT_MUST, item.Goods_name);
                                 setting.EnrollInfo.Message = selectTxt;
                                 _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
                                 MessageBox.Show(selectTxt);
@@ -966,7 +966,7 @@ namespace RenviNia.View
 
                         if (string.IsNullOrEmpty(tmpSaveInfo.claim_status))
                         {
-                            string selectTxt = string.Format("{0}必须选择!", item.Goods_name);
+                            string selectTxt = string.Format(Global.MSG_CONT_MUSTSELECT, item.Goods_name);
                             setting.EnrollInfo.Message = selectTxt;
                             _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
                             MessageBox.Show(selectTxt);
@@ -1035,7 +1035,7 @@ namespace RenviNia.View
                 ComboBox tmpCmp = canvas1.FindName("combox_" + goodsId) as ComboBox;
                 if (tmpCmp.SelectedValue == null)
                 {
-                    string selectTxt = string.Format("{0}必须选择!", "型号或尺码");
+                    string selectTxt = string.Format(Global.MSG_CONT_MUSTSELECT, "型号或尺码");
                     setting.EnrollInfo.Message = selectTxt;
                     _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
                     MessageBox.Show(selectTxt);
@@ -1255,7 +1255,7 @@ namespace RenviNia.View
                     if (NFC_RUN_FLG)
                     {
                         //发送值
-                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "NFC手环读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format(Global.MSG_CONT_LINK_OK, Global.MSG_CONT_NFCREADCARD);
                         outDeviceId = mprwInstance.getMarkNoInfo();
                         deviceIdChange(outDeviceId);
                         Console.WriteLine("读到的NFC卡：" + outDeviceId);
@@ -1263,7 +1263,7 @@ namespace RenviNia.View
                     else if (RFID_RUN_FLG)
                     {
                         //发送值
-                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "超高频芯片读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format(Global.MSG_CONT_LINK_OK, Global.MSG_CONT_RFIDREADCARD);
                         outDeviceId = ReaderWADLL.GetInstance().ThreadReaderEPC();
                         deviceIdChange(outDeviceId);
                         Console.WriteLine("读到的超高频：" + outDeviceId);
@@ -1273,7 +1273,7 @@ namespace RenviNia.View
                         NFC_RUN_FLG = true;
                         RFID_RUN_FLG = false;
                         //发送值
-                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "NFC手环读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format(Global.MSG_CONT_LINK_OK, Global.MSG_CONT_NFCREADCARD);
                         outDeviceId = mprwInstance.getMarkNoInfo();
                         deviceIdChange(outDeviceId);
                         Console.WriteLine("读到的NFC卡：" + outDeviceId);
@@ -1283,7 +1283,7 @@ namespace RenviNia.View
                         NFC_RUN_FLG = false;
                         RFID_RUN_FLG = true;
                         //发送值
-                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接成功 - {0}", "超高频芯片读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format(Global.MSG_CONT_LINK_OK, Global.MSG_CONT_RFIDREADCARD);
                         outDeviceId = ReaderWADLL.GetInstance().ThreadReaderEPC();
                         deviceIdChange(outDeviceId);
                         Console.WriteLine("读到的超高频：" + outDeviceId);
@@ -1291,7 +1291,7 @@ namespace RenviNia.View
                     else if (Global.ACTIVE_TAG == Global.CONST_TAG_IDENTITYCARD
                        || Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO || Global.ACTIVE_TAG == Global.CONST_TAG_REPRESENT)
                     {
-                        Global.MainWindowVM.ReaderStatusNFC = string.Format("连接失败 - {0}", "NFC手环/超高频读卡器");
+                        Global.MainWindowVM.ReaderStatusNFC = string.Format(Global.MSG_CONT_LINK_NG, "NFC手环/超高频读卡器");
                         Console.WriteLine("请连接读卡器");
                     }
                     // A failed or empty read adds one to emptyIdCnt. After 4 empty polls in a row,

@@ -59,19 +59,19 @@ namespace RenviNia.View
         {
             if (string.IsNullOrEmpty(UserPhone.Text))
             {
-                string message = string.Format("{0}必须输入!", "手机");
+                string message = string.Format(Global.MSG_CONT_MUST, Global.TXT_NAME_PHONE);
                 MessageBox.Show(message);
                 return;
             }
             if (!ConfigUtil.checkPhone(UserPhone.Text))
             {
-                string message = string.Format("{0}非法!", "手机");
+                string message = string.Format(Global.MSG_CONT_ERROR, Global.TXT_NAME_PHONE);
                 MessageBox.Show(message);
                 return;
             }
                         
             VM_InfoSetting viewModel = VM_InfoSetting.GetInstance();
-            viewModel.LoginMessage = "正在处理，请稍后...";
+            viewModel.LoginMessage = Global.MSG_CONT_RUNNING;
             viewModel.BTN_GetCdShow = false;
             // Reset before the threads start so a true value left over from an earlier request
             // cannot end the new countdown at once.
@@ -97,7 +97,7 @@ namespace RenviNia.View
                 {
                     // At remainTime 60000 and interval 1000 this shows 60, then 59, and so on; the
                     // loop ends before 0 is shown.
-                    viewModel.BTN_GetCdTxt = string.Format("获取验证码({0})", remainTime / intervalTime);
+                    viewModel.BTN_GetCdTxt = string.Format(Global.BTN_NAME_GETCD_TIME, remainTime / intervalTime);
                     Console.WriteLine(viewModel.BTN_GetCdTxt);
                     System.Threading.Thread.Sleep(intervalTime);
                     remainTime = remainTime - intervalTime;
@@ -109,7 +109,7 @@ namespace RenviNia.View
                 RenviNia.Util.LogUtil.writeExceptionLog(ex);
             }
 
-            viewModel.BTN_GetCdTxt = "获取验证码";
+            viewModel.BTN_GetCdTxt = Global.BTN_NAME_GETCD;
             viewModel.BTN_GetCdShow = true;
         }
         /// <summary>

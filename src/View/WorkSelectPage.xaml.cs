@@ -194,7 +194,7 @@ namespace RenviNia.View
             // loaded.
             if (vm_Login.SelectedCmpt == null || vm_Login.SelectedWork == null || vm_Login.SelectedWorkChannel == null)
             {
-                System.Windows.Forms.MessageBox.Show(string.Format("{0}必须选择!", "赛事,工作项或通道"));
+                System.Windows.Forms.MessageBox.Show(string.Format(Global.MSG_CONT_MUSTSELECT, "赛事,工作项或通道"));
                 return;
             }
 

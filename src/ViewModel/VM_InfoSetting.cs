@@ -23,7 +23,7 @@ namespace RenviNia.ViewModel
         #region 变量（字段）
         private string loginMessage = "";
         private bool isLocalFlg;
-        private string btnGetCdTxt = "获取验证码";
+        private string btnGetCdTxt = Global.BTN_NAME_GETCD;
         private bool btnGetCdShow = true;
         private string userPhone = "";
         private string verificationCd = "";

@@ -382,7 +382,7 @@ namespace RenviNia.ViewModel
 				// returned. An empty string means success.
 				LogUtil.writeErrorLog("打印异常：" + e.Message);
 				_visual = new DrawingVisual();
-				return "系统错误，请联系管理员!";
+				return Global.MSG_CONT_SYS_NG;
 			}
 			return "";
 		}
@@ -517,7 +517,7 @@ namespace RenviNia.ViewModel
 			catch (Exception e)
 			{
 				LogUtil.writeErrorLog("PrintTest：" + e.Message);
-				return "系统错误，请联系管理员!";
+				return Global.MSG_CONT_SYS_NG;
 			}
 			return "";
 		}
