@@ -211,10 +211,10 @@ namespace RenviNia.View
             setting.EnrollInfo.Message = Global.MSG_CONT_RUNNING;
             _syncContext.Post(UpdateMessageStatus, setting.EnrollInfo.Message);
             //参赛号码一栏
-            string labelCtl = "身份证号或参赛号码";
+            string labelCtl = Global.TXT_NAME_IDCARD_OR_MARKNO;
             if (Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO)
             {
-                labelCtl = "参赛号码";
+                labelCtl = Global.TXT_NAME_MARKNO;
             }
             if (Global.ACTIVE_TAG == Global.CONST_TAG_IDENTITYCARD || Global.ACTIVE_TAG == Global.CONST_TAG_MARKNO)
             {
@@ -439,9 +439,8 @@ namespace RenviNia.View
             }
             if (work_show.Substring(2, 1) == "1")
             {
-                string identityNo = setting.EnrollInfo.IdentityNo;
                 leftTxt.Add("身份证号");
-                leftVal.Add(identityNo);
+                leftVal.Add(setting.EnrollInfo.IdentityNo);
             }
             if (work_show.Substring(3, 1) == "1")
             {
@@ -574,13 +573,13 @@ namespace RenviNia.View
                 ctrTop = ctrTop + 50;
                 AddControlLabelWH("备　　注", ctrTop, 0, FtSize_01, maxCanvasW, HorizontalAlignment.Center);
                 ctrTop = ctrTop + 30;
-                string basUseCodeTxt = "操作者：" + setting.ClaimEnroll.OperatorName;
-                AddControlLabelWH(basUseCodeTxt, ctrTop, 0, FtSize_02, maxCanvasW, HorizontalAlignment.Center);
+                string operatorTxt = "操作者：" + setting.ClaimEnroll.OperatorName;
+                AddControlLabelWH(operatorTxt, ctrTop, 0, FtSize_02, maxCanvasW, HorizontalAlignment.Center);
                 ctrTop = ctrTop + 30;
                 if (setting.ClaimEnroll.IsRepresent == 1)
                 {
-                    string basUseCodeTxt2 = "(代领者：" + setting.ClaimEnroll.RemarkRepresent+")";
-                    AddControlLabelWH(basUseCodeTxt2, ctrTop, 0, FtSize_01, maxCanvasW, HorizontalAlignment.Center);
+                    string representTxt = "(代领者：" + setting.ClaimEnroll.RemarkRepresent+")";
+                    AddControlLabelWH(representTxt, ctrTop, 0, FtSize_01, maxCanvasW, HorizontalAlignment.Center);
                 }
                 // 70 px below the last label leaves room for the optional proxy line that sits
                 // above it.
@@ -693,11 +692,11 @@ namespace RenviNia.View
             string goodsId, string enroll_field, double top, double left, double ftSize, bool isReadOnly)
         {
             string defaultVal = "";
-            if (enroll_field == "clothes_size")
+            if (enroll_field == Global.FIELD_CLOTHES_SIZE)
             {
                 defaultVal = enrollInfo.ClothesSize;
             }
-            else if (enroll_field == "device_id")
+            else if (enroll_field == Global.FIELD_DEVICE_ID)
             {
                 defaultVal = enrollInfo.DeviceId;
                 if (!isReadOnly)
@@ -707,11 +706,11 @@ namespace RenviNia.View
                     this.crl_device_id = "textbox_" + goodsId;
                 }
             }
-            else if (enroll_field == "gps_id")
+            else if (enroll_field == Global.FIELD_GPS_ID)
             {
                 defaultVal = enrollInfo.GpsId;
             }
-            else if (enroll_field == "nick_id")
+            else if (enroll_field == Global.FIELD_NICK_ID)
             {
                 defaultVal = enrollInfo.MarkNo;
             }
@@ -747,7 +746,7 @@ namespace RenviNia.View
             // exclusive only with each other.
             rb1.GroupName = "radgrp_" + goodsId;
             rb1.FontSize = ftSize;
-            rb1.Content = "正常发放";
+            rb1.Content = Global.CONST_CLAIMSTATUS_TXT_OK;
             rb1.IsChecked = true;
             Canvas.SetTop(rb1, top);
             Canvas.SetLeft(rb1, left);
@@ -757,7 +756,7 @@ namespace RenviNia.View
             RadioButton rb2 = new RadioButton();
             rb2.GroupName = "radgrp_" + goodsId;
             rb2.FontSize = ftSize;
-            rb2.Content = "异常未发";
+            rb2.Content = Global.CONST_CLAIMSTATUS_TXT_NG;
             Canvas.SetTop(rb2, top);
             Canvas.SetLeft(rb2, left + 100);
             canvas1.Children.Add(rb2);
@@ -1189,7 +1188,7 @@ namespace RenviNia.View
         /// first read shows the dialog; later reads just overwrite the text box and return. The
         /// count goes back to 0 after the dialog is answered, or when handling a read fails.
         /// </summary>
-        private int isAutoMsgCnt = 0;
+        private int autoMsgCnt = 0;
         private void deviceIdChangeRunToDo(object _deviceId)
         {
             // crl_device_id is set only when the goods list has an editable device_id text box.
@@ -1200,10 +1199,10 @@ namespace RenviNia.View
                 {
                     try
                     {
-                        isAutoMsgCnt += 1;
+                        autoMsgCnt += 1;
                         TextBox tbxCtr = canvas1.FindName(crl_device_id) as TextBox;
                         tbxCtr.Text = _deviceId.ToString();
-                        if (isAutoMsgCnt > 1)
+                        if (autoMsgCnt > 1)
                         {
                             return;
                         }
@@ -1215,11 +1214,11 @@ namespace RenviNia.View
                             btn.Name = "btn_saveClaim";
                             btn_click(btn, null);
                         }
-                        isAutoMsgCnt = 0;
+                        autoMsgCnt = 0;
                     }
                     catch (Exception ex)
                     {
-                        isAutoMsgCnt = 0;
+                        autoMsgCnt = 0;
                         Console.WriteLine(ex.Message);
                     }
                 }
