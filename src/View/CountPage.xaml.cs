@@ -179,8 +179,8 @@ namespace RenviNia.View
                     todayCntSum += todayCntSingle;
                     // This running sum adds the total participant count (cnt), not the
                     // not-collected figure. The footer therefore shows the grand total under the
-                    // participant column, and line 204 derives the overall not-collected value
-                    // from it.
+                    // participant column, and the footer's not-collected value is derived from
+                    // it.
                     noClaimCntSum += cntSingle;
                     lineNumber++;
                 }
@@ -233,10 +233,8 @@ namespace RenviNia.View
         private void drawLine(double x1, double y1, double x2, double y2, Color _color)
         {
             
-            Line line = new Line();
-
             //划线
-            line = new Line();
+            Line line = new Line();
             line.Stroke = new SolidColorBrush(_color);
             line.StrokeThickness = 1;
             line.X1 = x1;
@@ -298,8 +296,8 @@ namespace RenviNia.View
                 // one exists, nothing is copied and loading continues with what is there.
                 if (!System.IO.File.Exists(configFile) && !System.IO.File.Exists(imageFile))
                 {
-                    MessageBoxResult reslut = System.Windows.MessageBox.Show("打印模板不存在，是否创建？", "消息提示", MessageBoxButton.OKCancel, MessageBoxImage.Question);
-                    if (reslut == MessageBoxResult.OK)
+                    MessageBoxResult result = System.Windows.MessageBox.Show("打印模板不存在，是否创建？", "消息提示", MessageBoxButton.OKCancel, MessageBoxImage.Question);
+                    if (result == MessageBoxResult.OK)
                     {
                         if (!System.IO.File.Exists(configFile))
                         {
@@ -421,9 +419,9 @@ namespace RenviNia.View
             Global.IsCanOffLine = true;
             if (!initFlg)
             {
-                string mgsContent = "开启离线领包，领包数据不会立即上传到服务器，需要手动点击【上传数据】上传！";
+                string msgContent = "开启离线领包，领包数据不会立即上传到服务器，需要手动点击【上传数据】上传！";
                 string title = "警告";
-                MessageBoxResult _result = System.Windows.MessageBox.Show(mgsContent, title, MessageBoxButton.YesNo, MessageBoxImage.Question);
+                MessageBoxResult _result = System.Windows.MessageBox.Show(msgContent, title, MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (_result == MessageBoxResult.Yes || _result == MessageBoxResult.No)
                 {
                     WaitPage page = new WaitPage();
@@ -441,9 +439,9 @@ namespace RenviNia.View
             Global.IsCanOffLine = false;
             if (!initFlg)
             {
-                string mgsContent = "关闭离线领包，领包数据打印后自动上传到领包系统！";
+                string msgContent = "关闭离线领包，领包数据打印后自动上传到领包系统！";
                 string title = "警告"; 
-                MessageBoxResult _result = System.Windows.MessageBox.Show(mgsContent, title, MessageBoxButton.YesNo, MessageBoxImage.Question);
+                MessageBoxResult _result = System.Windows.MessageBox.Show(msgContent, title, MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (_result == MessageBoxResult.Yes || _result == MessageBoxResult.No)
                 {
                     WaitPage page = new WaitPage();

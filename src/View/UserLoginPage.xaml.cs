@@ -136,8 +136,8 @@ namespace RenviNia.View
             {
                 // Two or more comma separated entries block login and open the upload prompt
                 // instead; a single entry does not block it.
-                string[] ary_codeTime = Global.ExistNotUp.Split(',');
-                if(ary_codeTime.Length >= 2)
+                string[] notUpCmptIds = Global.ExistNotUp.Split(',');
+                if(notUpCmptIds.Length >= 2)
                 {
                     UploadPage window = new UploadPage();
                     window.initShowMsg("有多场赛事数据未上传,是否上传？", -1);

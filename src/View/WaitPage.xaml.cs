@@ -149,7 +149,7 @@ namespace RenviNia.View
                      return;
                 }
                 List<string> needClaimIdList = new List<string>();
-                List<string> needClientIdList = new List<string>();
+                List<string> needStatusList = new List<string>();
                 // The count left for later batches, clamped at 0.
                 int needRemainCount = (totalCount - needUpCount) > 0 ? (totalCount - needUpCount) : 0;
                 int okCount = 0;
@@ -184,8 +184,8 @@ namespace RenviNia.View
                         }
                         else
                         {
-                            JsonData definitions = LitJson.JsonMapper.ToObject(jsonRetStr);
-                            JsonData jd = definitions["status"];
+                            JsonData responseJson = LitJson.JsonMapper.ToObject(jsonRetStr);
+                            JsonData jd = responseJson["status"];
                             // A status of "0" counts as OK. Any other status is marked NG, and the
                             // row is still recorded so it is updated.
                             if (jd.ToString() == "0")
@@ -197,7 +197,7 @@ namespace RenviNia.View
                                 clientStatus = "NG";
                             }
                             needClaimIdList.Add(claim_id);
-                            needClientIdList.Add(clientStatus);
+                            needStatusList.Add(clientStatus);
                         }
                     }
                 }
@@ -209,7 +209,7 @@ namespace RenviNia.View
                 {
                     // All results of the batch are written in a single call, also those answered
                     // before an exception or an early return.
-                    DBHandler.updateClaimStatusBatch(needClaimIdList, needClientIdList);
+                    DBHandler.updateClaimStatusBatch(needClaimIdList, needStatusList);
                 }
                 // Counts both NG rows and empty responses; for example, 200 rows with 190 OK gives
                 // 10 failures.
