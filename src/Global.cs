@@ -557,7 +557,7 @@ namespace RenviNia
 
         #endregion
 
-        #region 原来的静态变量对象
+        #region 静态变量对象
         /// <summary>
         /// 赛事Id
         /// </summary>

@@ -541,7 +541,7 @@ namespace RenviNia.Model
                             vm_InfoSetting.EnrollInfo.TeamName = jsonString.Contains("\"teamName\"") ? niceDate["teamName"].ToString() : "";
                             vm_InfoSetting.EnrollInfo.PicUrl = jsonString.Contains("\"picUrl\"") ? niceDate["picUrl"].ToString() : "";
 
-                            //2014/11/10 记录读写器
+                            //记录读写器
                             if (!string.IsNullOrEmpty(identityNo))
                             {
                                 LogUtil.writeReadIdCardOrMarkNoLog(vm_InfoSetting.EnrollInfo.MarkNo, true);
@@ -589,7 +589,7 @@ namespace RenviNia.Model
                                 vm_InfoSetting.EnrollInfo.TeamName = jsonString.Contains("\"teamName\"") ? personInfo["teamName"].ToString() : "";
                                 vm_InfoSetting.EnrollInfo.PicUrl = jsonString.Contains("\"picUrl\"") ? personInfo["picUrl"].ToString() : "";
 
-                                //2014/11/10 记录读写器
+                                //记录读写器
                                 if (!string.IsNullOrEmpty(identityNo))
                                 {
                                     LogUtil.writeReadIdCardOrMarkNoLog(vm_InfoSetting.EnrollInfo.MarkNo, true);
@@ -741,7 +741,6 @@ namespace RenviNia.Model
          * */
         public static bool getEnrollClaimStatus(string cmptId, string workId, string markNo, string enrollId)
         {
-            //升级离线版本
             if (Global.IsReadLocalFlg||Global.IsCanOffLine)
             {
                 string isClaim = DBHandler.selectClaim(workId, markNo, enrollId);
@@ -999,13 +998,11 @@ namespace RenviNia.Model
                 DateTime dt= DateTime.Now;
                 string claim_time = dt.ToString("yyyy-MM-dd HH:mm:ss");
 
-                //二期开发,修改这个地方始终为领包表主键为关联键
                 request_url = string.Format(Global.URL_MERGEENROLLCLAIM,
                 Global.TIMER_URL, cmptId, workId, enrollId, bagUserid, workChannel, roadId);
                 param = string.Format("&remark={0}&claim_time={1}&isRepresent={2}&claim_remarkRepresent={3}&goodsList={4}",
                         Uri.EscapeDataString(remark), claim_time, isRepresent, Uri.EscapeDataString(remarkRepresent), goodsData);
 
-                //升级离线版本
                 if (Global.IsReadLocalFlg || Global.IsCanOffLine)
                 {
                     return DBHandler.InsertClaim(param, request_url, workId, roadId, enrollId, bagUserid, "", claimType, isRepresent, remarkRepresent);
@@ -1156,7 +1153,6 @@ namespace RenviNia.Model
             List<VM_ClaimEnroll> enrollList = new List<VM_ClaimEnroll>();
             try
             {
-                //升级离线版本
                 if (Global.IsReadLocalFlg)
                 {
                     System.Data.DataTable dt = DBHandler.selectEnrollWorkInfoList(cmptId, keyword);

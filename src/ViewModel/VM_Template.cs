@@ -71,7 +71,7 @@ namespace RenviNia.ViewModel
 		}
 		#endregion
 
-		#region 人测分离
+		#region 服务器字段设置
 		/// <summary>
 		/// 保存字段信息到服务器
 		/// </summary>
@@ -104,7 +104,7 @@ namespace RenviNia.ViewModel
 		}
 		#endregion
 
-		#region 人测分离
+		#region 本地字段设置
 		/// <summary>
 		/// 从本地XML文件中获取字段设置信息
 		/// </summary>
@@ -594,7 +594,7 @@ namespace RenviNia.ViewModel
 		}
 		#endregion
 
-		#region 擄获装备成绩保存打印服务
+		#region 领包打印
 		/// <summary>
 		/// 打印功能
 		/// </summary>
