@@ -144,7 +144,7 @@ namespace RenviNia
         /// <summary>
         /// 头像目录名
         /// </summary>
-        public const string CONST_IMG_JGPS_DIR = "jpgs";
+        public const string CONST_IMG_JPGS_DIR = "jpgs";
         #endregion
 
         #region 页面标识
@@ -956,7 +956,7 @@ namespace RenviNia
         /// <summary>
         /// Both field lists are created empty and are never null.
         /// </summary>
-        public static List<VM_PrintFiled> PrintFieldList = new List<VM_PrintFiled>();
+        public static List<VM_PrintField> PrintFieldList = new List<VM_PrintField>();
 
         public static List<CertificateField> CertificateFieldList = new List<CertificateField>();
         /// <summary>

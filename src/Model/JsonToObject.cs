@@ -658,7 +658,7 @@ namespace RenviNia.Model
         /**
          * 取得时间格式
          * */
-        public static string timeFormate(long time)
+        public static string timeFormat(long time)
         {
             StringBuilder restime = new StringBuilder();
             //小时
@@ -724,7 +724,7 @@ namespace RenviNia.Model
 
                     if (!string.IsNullOrEmpty(scoreState_val) && !string.IsNullOrEmpty(raceScore_val) && scoreState_val.Equals("终点"))
                     {
-                        string val = timeFormate(Convert.ToInt64(raceScore_val) / 1000);
+                        string val = timeFormat(Convert.ToInt64(raceScore_val) / 1000);
                         DBHandler.updateMemberRemark3(markNo, val);
                         result = val;
                     }

@@ -102,28 +102,28 @@ namespace RenviNia.Util
             return r.IsMatch(str);
         }
 
-        public static void deletePhoteDir()
+        public static void deletePhotoDir()
         {
             if (!Global.IsAutoClearPicFlg)
             {
-                createPhoteDir();
+                createPhotoDir();
                 return;
             }
-            string path = System.Environment.CurrentDirectory + "\\imgs";
+            string path = System.Environment.CurrentDirectory + "\\" + Global.CONST_IMG_DIR;
             try
             {
                 Directory.Delete(path, true);
             }
             catch (Exception ex)
             {
-                LogUtil.writeErrorLog("deletePhoteDir：" + ex.Message);//ERROR
+                LogUtil.writeErrorLog("deletePhotoDir：" + ex.Message);//ERROR
             }
-            createPhoteDir();
+            createPhotoDir();
         }
 
-        public static void createPhoteDir()
+        public static void createPhotoDir()
         {
-            string path = System.Environment.CurrentDirectory + "\\imgs";
+            string path = System.Environment.CurrentDirectory + "\\" + Global.CONST_IMG_DIR;
             try
             {
                 if (!Directory.Exists(path))
@@ -133,12 +133,12 @@ namespace RenviNia.Util
             }
             catch (Exception ex)
             {
-                LogUtil.writeErrorLog("createPhoteDir1：" + ex.Message);//ERROR
+                LogUtil.writeErrorLog("createPhotoDir1：" + ex.Message);//ERROR
             }
 
             try
             {
-                string path2 = path + "\\jpgs";
+                string path2 = path + "\\" + Global.CONST_IMG_JPGS_DIR;
                 if (!Directory.Exists(path2))
                 {
                     Directory.CreateDirectory(path2);
@@ -146,7 +146,7 @@ namespace RenviNia.Util
             }
             catch (Exception ex)
             {
-                LogUtil.writeErrorLog("createPhoteDir2：" + ex.Message);//ERROR
+                LogUtil.writeErrorLog("createPhotoDir2：" + ex.Message);//ERROR
             }
         }
 

@@ -10,7 +10,7 @@ namespace RenviNia.Util
         /// Returns the response body decoded with the given encoding, or an empty string on any
         /// failure, which is logged. The timeout is 20000 ms.
         /// </summary>
-        public static string doGetHttpReqest(string url, Encoding encoding)
+        public static string doGetHttpRequest(string url, Encoding encoding)
         {
             string result = string.Empty;
             try

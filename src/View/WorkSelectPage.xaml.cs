@@ -257,9 +257,9 @@ namespace RenviNia.View
             // "A,B" when B is chosen.
             if (Global.IsReadLocalFlg)
             {
-                //exsitCmpt本地是否有数据未上传的比赛,如果赛事在现在选择的赛事里就列入本地不校验的数据
-                String exsitCmpt = string.IsNullOrEmpty(Global.ExistNotUp) ? "" : Global.ExistNotUp;
-                if (!exsitCmpt.Split(',').Contains(Global.CMPT_ID))
+                //existCmpt本地是否有数据未上传的比赛,如果赛事在现在选择的赛事里就列入本地不校验的数据
+                String existCmpt = string.IsNullOrEmpty(Global.ExistNotUp) ? "" : Global.ExistNotUp;
+                if (!existCmpt.Split(',').Contains(Global.CMPT_ID))
                 {
                     // The comma is added only when the list is non-empty, so the first id is
                     // stored without a leading separator.

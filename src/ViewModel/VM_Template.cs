@@ -55,7 +55,7 @@ namespace RenviNia.ViewModel
 				list.Add(new FontFamily(item));
 			}
 			this.FontFamilys = list.ToArray();
-			this.CurentCert = Global.CERTID;
+			this.CurrentCert = Global.CERTID;
 			int num = 20;
 			// Builds 60 guide lines spaced 20 apart. Line i sits at X = Y = i * 20, so the last
 			// one is at 1180.
@@ -673,7 +673,7 @@ namespace RenviNia.ViewModel
 
 		private List<LineInfo> horLines = new List<LineInfo>();
 
-		private VM_CMPTCert curentCert;
+		private VM_CMPTCert currentCert;
 
 		private Dictionary<string, Size> PageSizeDic = new Dictionary<string, Size>();
 
@@ -843,16 +843,16 @@ namespace RenviNia.ViewModel
 			}
 		}
 
-		public VM_CMPTCert CurentCert
+		public VM_CMPTCert CurrentCert
 		{
 			get
 			{
-				return this.curentCert;
+				return this.currentCert;
 			}
 			set
 			{
-				this.curentCert = value;
-				this.OnPropertyChanged("CurentCert");
+				this.currentCert = value;
+				this.OnPropertyChanged("CurrentCert");
 			}
 		}
 		#endregion

@@ -3,7 +3,7 @@ namespace RenviNia.ViewModel
     /// <summary>
     /// 打印字段
     /// </summary>
-    public class VM_PrintFiled
+    public class VM_PrintField
     {
     }
 }
