@@ -652,7 +652,7 @@ namespace RenviNia
         /// <summary>
         /// 已传对成
         /// </summary>
-        public static string UPLOAD_STATUS_SUCCES = "上传完成";
+        public static string UPLOAD_STATUS_SUCCESS = "上传完成";
 
         /// <summary>
         /// 设备连接状态
@@ -665,7 +665,7 @@ namespace RenviNia
         public static string READER_STATUS_CONNECTED = "连接成功";
         public static string READER_STATUS_DISCONNECTED = "连接断开";
         public static string READER_STATUS_STARTED = "正在扫描";
-        public static string READER_STATUS_STOPED = "停止扫描";
+        public static string READER_STATUS_STOPPED = "停止扫描";
         public static string READER_ANT_STATUS_CONNECTED = "连接正常";
         public static string READER_ANT_STATUS_DISCONNECTED = "连接断开";
 
@@ -928,7 +928,7 @@ namespace RenviNia
         /// <summary>
         /// 模板保存文件夹路径
         /// </summary>
-        public static string TemplateDirectry = string.Format("{0}\\TemplateImg\\", System.Environment.CurrentDirectory);
+        public static string TemplateDirectory = string.Format("{0}\\TemplateImg\\", System.Environment.CurrentDirectory);
 
         /// <summary>
         /// 打印机打印区域宽 pix 像素  宽X高

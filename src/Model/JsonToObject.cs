@@ -325,7 +325,7 @@ namespace RenviNia.Model
                         }
 
                         vm_InfoSetting = VM_InfoSetting.GetInstance();
-                        vm_InfoSetting.VerificationCdSevice = verificationCd;
+                        vm_InfoSetting.VerificationCdService = verificationCd;
                         vm_InfoSetting.BagUserId = "1";
                         Global.IsLocalManageFlg = true;
                         return message;
@@ -350,7 +350,7 @@ namespace RenviNia.Model
                     }
 
                     vm_InfoSetting = VM_InfoSetting.GetInstance();
-                    vm_InfoSetting.VerificationCdSevice = verificationCd;
+                    vm_InfoSetting.VerificationCdService = verificationCd;
                     vm_InfoSetting.BagUserId = bagUserid + "";
                     return message;
                 }
@@ -365,7 +365,7 @@ namespace RenviNia.Model
                 if (status.ToString() == "0")
                 {
                     vm_InfoSetting = VM_InfoSetting.GetInstance();
-                    vm_InfoSetting.VerificationCdSevice = jd["verificationCd"].ToString();
+                    vm_InfoSetting.VerificationCdService = jd["verificationCd"].ToString();
                     vm_InfoSetting.BagUserId = jd["bagUserId"].ToString();
                 }
                 else

@@ -19,7 +19,7 @@ namespace RenviNia.Model
             try
             {
                 String strTemplateConfigPath = String.Format("{0}{1}_{2}.xml",
-                      Global.TemplateDirectry, Global.CMPT_ID, Global.WORK_ID);
+                      Global.TemplateDirectory, Global.CMPT_ID, Global.WORK_ID);
 
                 XmlDocument docMain = new XmlDocument();
 
@@ -137,7 +137,7 @@ namespace RenviNia.Model
                 //读取模板
                 Global.CertificateFieldList.Clear();
                 String strTemplateConfigPath = String.Format("{0}{1}_{2}.xml",
-                      Global.TemplateDirectry, Global.CMPT_ID, Global.WORK_ID);
+                      Global.TemplateDirectory, Global.CMPT_ID, Global.WORK_ID);
 
                 if (File.Exists(strTemplateConfigPath))
                 {
@@ -147,7 +147,7 @@ namespace RenviNia.Model
                     {
                         //读取证书背景
                         XmlNode BackgroundImage = xmldoc.SelectSingleNode(@"/Template/BackgroundImage");
-                        Global.TemplatePicPath = String.Format("{0}{1}", Global.TemplateDirectry, BackgroundImage.InnerText);
+                        Global.TemplatePicPath = String.Format("{0}{1}", Global.TemplateDirectory, BackgroundImage.InnerText);
 
                         //读取证书页面尺寸
                         XmlNode PageSize = xmldoc.SelectSingleNode(@"/Template/PageSize");

@@ -213,7 +213,7 @@ namespace RenviNia.View
                     DBHandler.LoadDBData();
                 }         
                 VM_InfoSetting viewModel = VM_InfoSetting.GetInstance();
-                viewModel.VerificationCdSevice = "1111";
+                viewModel.VerificationCdService = "1111";
 
                 viewModel.BagUserId = "2";
                 Global.isFromUserLoginTag = true;

@@ -43,7 +43,7 @@ namespace RenviNia.ViewModel
         public VM_WorkDetail WorkDetail { get; set; } = new VM_WorkDetail();
         public string Message { get; set; } = "";
         public string UserName { get; set; } = "";
-        public string VerificationCdSevice { get; set; } = "";
+        public string VerificationCdService { get; set; } = "";
         public string BagUserId { get; set; } = "";
         public string CmptID { get; set; } = "";
         public List<string> NotreceveList { get; set; } = new List<string>();

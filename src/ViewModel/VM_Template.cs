@@ -297,7 +297,7 @@ namespace RenviNia.ViewModel
 							//证书和码片同时输出
 							try
 							{
-								string path = string.Format("{0}{1}_{2}.jpg", Global.TemplateDirectry, Global.CMPT_ID, Global.WORK_ID);
+								string path = string.Format("{0}{1}_{2}.jpg", Global.TemplateDirectory, Global.CMPT_ID, Global.WORK_ID);
 								BitmapImage bitImg = new BitmapImage(new Uri(path, UriKind.Relative));
 								drawingContext.DrawImage(bitImg,
 									new Rect(10, maxY + 50, bitImg.PixelWidth, bitImg.PixelHeight));

@@ -244,7 +244,7 @@ namespace RenviNia.Tests
             DataTable users = SqliteDBHelper.GetDataSet("select bag_userid, bag_userphone from bagusers");
             DataRow user = Assert.Single(users.AsEnumerable(), r => r["bag_userphone"].ToString() == "13911112222");
             Assert.Equal(Setting.BagUserId, user["bag_userid"].ToString());
-            Assert.Equal("1234", Setting.VerificationCdSevice);
+            Assert.Equal("1234", Setting.VerificationCdService);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace RenviNia.Tests
         {
             Assert.Equal("", JsonToObject.getVerificationCd(Operator, "", ""));
 
-            Assert.Matches("^[0-9]{6}$", Setting.VerificationCdSevice);
+            Assert.Matches("^[0-9]{6}$", Setting.VerificationCdService);
             Assert.Equal("12", Setting.BagUserId);
 
             // No account is built in: any other phone is the server's to refuse.
@@ -39,10 +39,10 @@ namespace RenviNia.Tests
         public void CodeLoginTakesOperatorCompetitionAndItsWorks()
         {
             JsonToObject.getVerificationCd(Operator, "", "");
-            string wrong = Setting.VerificationCdSevice == "000000" ? "000001" : "000000";
+            string wrong = Setting.VerificationCdService == "000000" ? "000001" : "000000";
             Assert.Equal("验证码错误", ConfigUtil.getCmptByVerificationCd(Operator, wrong));
 
-            Assert.Equal("", ConfigUtil.getCmptByVerificationCd(Operator, Setting.VerificationCdSevice));
+            Assert.Equal("", ConfigUtil.getCmptByVerificationCd(Operator, Setting.VerificationCdService));
             Assert.Equal("101", Global.CMPT_ID);
             Assert.Equal("城市马拉松", Global.CMPT_Name);
             Assert.Equal(new[] { "领物", "完赛包" }, Setting.WorkList.Select(w => w.WorkName));
