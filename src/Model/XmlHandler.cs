@@ -118,8 +118,8 @@ namespace RenviNia.Model
                 field.AppendChild(iscustom);
 
                 XmlElement position = xmldoc.CreateElement("FieldPosition");
-                position.SetAttribute("X", fieldObj.FieldXPostion.ToString("0.00"));
-                position.SetAttribute("Y", fieldObj.FieldYPostion.ToString("0.00"));
+                position.SetAttribute("X", fieldObj.FieldXPosition.ToString("0.00"));
+                position.SetAttribute("Y", fieldObj.FieldYPosition.ToString("0.00"));
                 field.AppendChild(position);
             }
             parentElement.AppendChild(field);
@@ -192,8 +192,8 @@ namespace RenviNia.Model
                             FieldNameEN = fieldNameEn,
                             FontSize = double.Parse(fontSize),
                             Fontfamily = new FontFamily(fontFamily),
-                            FieldXPostion = double.Parse(xString),
-                            FieldYPostion = double.Parse(yString)
+                            FieldXPosition = double.Parse(xString),
+                            FieldYPosition = double.Parse(yString)
                         };
 
                         BrushConverter bc = new BrushConverter();

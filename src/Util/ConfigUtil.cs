@@ -175,7 +175,7 @@ namespace RenviNia.Util
         }
 
         //加载读取跑者数据
-        public static void LoadMemberMember()
+        public static void LoadLocalMember()
         {
             try
             {
@@ -184,8 +184,8 @@ namespace RenviNia.Util
             }
             catch (Exception ex)
             {
-                LogUtil.writeErrorLog("LoadMemberMember: " + ex.Message);//ERROR
-                System.Console.WriteLine("LoadMemberMember: " + ex.Message);
+                LogUtil.writeErrorLog("LoadLocalMember: " + ex.Message);//ERROR
+                System.Console.WriteLine("LoadLocalMember: " + ex.Message);
             }
         }
 

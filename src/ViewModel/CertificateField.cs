@@ -16,7 +16,7 @@ namespace RenviNia.ViewModel
         public Brush FontColor { get; set; }
         public double FontSize { get; set; }
         public FontFamily Fontfamily { get; set; }
-        public double FieldXPostion { get; set; }
-        public double FieldYPostion { get; set; }
+        public double FieldXPosition { get; set; }
+        public double FieldYPosition { get; set; }
     }
 }

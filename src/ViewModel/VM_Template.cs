@@ -88,8 +88,8 @@ namespace RenviNia.ViewModel
 			// Each setting is turned into text, with FieldNameEN as the key.
 			FieldJsonStruct fieldJsonStruct = new FieldJsonStruct();
 			fieldJsonStruct.selectedField = field.FieldNameEN;
-			fieldJsonStruct.x_coordinate = field.FieldXPostion.ToString();
-			fieldJsonStruct.y_coordinate = field.FieldYPostion.ToString();
+			fieldJsonStruct.x_coordinate = field.FieldXPosition.ToString();
+			fieldJsonStruct.y_coordinate = field.FieldYPosition.ToString();
 			fieldJsonStruct.font_color = field.FontColor.ToString();
 			fieldJsonStruct.font_size = field.FontSize.ToString();
 			fieldJsonStruct.font_family = field.Fontfamily.ToString();
@@ -156,8 +156,8 @@ namespace RenviNia.ViewModel
 					}
 					if (certificateField != null)
 					{
-						certificateField.FieldXPostion = fieldNew.FieldXPostion;
-						certificateField.FieldYPostion = fieldNew.FieldYPostion;
+						certificateField.FieldXPosition = fieldNew.FieldXPosition;
+						certificateField.FieldYPosition = fieldNew.FieldYPosition;
 						certificateField.FontColor = fieldNew.FontColor;
 						certificateField.FontSize = fieldNew.FontSize;
 						certificateField.Fontfamily = fieldNew.Fontfamily;
@@ -255,11 +255,11 @@ namespace RenviNia.ViewModel
 											subField.FontSize,
 											subField.FontColor);
 										drawingContext.DrawText(drawstring,
-											new Point(subField.FieldXPostion,
-												subField.FieldYPostion));
-										if (maxY < subField.FieldYPostion)
+											new Point(subField.FieldXPosition,
+												subField.FieldYPosition));
+										if (maxY < subField.FieldYPosition)
 										{
-											maxY = subField.FieldYPostion;
+											maxY = subField.FieldYPosition;
 										}
 									}
 								}
@@ -283,10 +283,10 @@ namespace RenviNia.ViewModel
 										FlowDirection.LeftToRight, new Typeface(field.Fontfamily.ToString()),
 										field.FontSize, field.FontColor);
 									drawingContext.DrawText(drawstring,
-										new Point(field.FieldXPostion, field.FieldYPostion));
-									if (maxY < field.FieldYPostion)
+										new Point(field.FieldXPosition, field.FieldYPosition));
+									if (maxY < field.FieldYPosition)
 									{
-										maxY = field.FieldYPostion;
+										maxY = field.FieldYPosition;
 									}
 								}
 							}
@@ -341,8 +341,8 @@ namespace RenviNia.ViewModel
 										 subField.FontColor);
 
 										drawingContext.DrawText(drawstring,
-											 new Point(subField.FieldXPostion,
-											 subField.FieldYPostion));
+											 new Point(subField.FieldXPosition,
+											 subField.FieldYPosition));
 									}
 								}
 							}
@@ -358,8 +358,8 @@ namespace RenviNia.ViewModel
 									 field.FontColor);
 
 									drawingContext.DrawText(drawstring,
-										 new Point(field.FieldXPostion,
-										 field.FieldYPostion));
+										 new Point(field.FieldXPosition,
+										 field.FieldYPosition));
 								}
 							}
 						}
@@ -508,7 +508,7 @@ namespace RenviNia.ViewModel
 								FlowDirection.LeftToRight, new Typeface("思源黑体"),
 								field.FontSize, field.FontColor);
 							drawingContext.DrawText(drawstring,
-								new Point(field.FieldXPostion, field.FieldYPostion));
+								new Point(field.FieldXPosition, field.FieldYPosition));
 						}
 					}
 				}
