@@ -33,7 +33,7 @@ namespace RenviNia.Model
         {
             try
             {
-                System.Data.DataTable tempMemberInfo = new System.Data.DataTable();
+                DataTable tempMemberInfo = new DataTable();
                 tempMemberInfo.Columns.Add("roadId");
                 tempMemberInfo.Columns.Add("roadName");
                 tempMemberInfo.Columns.Add("teamId");
@@ -1155,8 +1155,8 @@ namespace RenviNia.Model
             {
                 if (Global.IsReadLocalFlg)
                 {
-                    System.Data.DataTable dt = DBHandler.selectEnrollWorkInfoList(cmptId, keyword);
-                    foreach (System.Data.DataRow dr in dt.Rows)
+                    DataTable dt = DBHandler.selectEnrollWorkInfoList(cmptId, keyword);
+                    foreach (DataRow dr in dt.Rows)
                     {
                         VM_ClaimEnroll vm_ClaimEnroll = new VM_ClaimEnroll();
                         // 参赛队员队员

@@ -113,9 +113,6 @@ namespace RenviNia.Model
                 Encoding encoding = Encoding.UTF8;
                 using StreamReader streamReader = new StreamReader(streamReceive, encoding);
                 res = streamReader.ReadToEnd();
-                streamReceive.Dispose();
-                streamReader.Close();
-                streamReader.Dispose();
             }
             catch (Exception exc)
             {
@@ -175,7 +172,6 @@ namespace RenviNia.Model
             }
             catch (Exception e)
             {
-                myStream = null;
                 Console.Write("连接服务器失败!");
                 RenviNia.Util.LogUtil.writeExceptionLog(e);
                 return "";
