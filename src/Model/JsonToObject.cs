@@ -509,37 +509,37 @@ namespace RenviNia.Model
 
                         if (personCount == null)
                         {
-                            JsonData niceDate = jd["person"];
-                            string jsonString = niceDate.ToJson();
+                            JsonData person = jd["person"];
+                            string jsonString = person.ToJson();
                             var vm_InfoSetting = VM_InfoSetting.GetInstance();
-                            vm_InfoSetting.EnrollInfo.IsClaim = jsonString.Contains("\"isCliam\"") ? niceDate["isCliam"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.IsClaim = jsonString.Contains("\"isCliam\"") ? person["isCliam"].ToString() : "";
                             vm_InfoSetting.ClaimEnroll.IsClaim = vm_InfoSetting.EnrollInfo.IsClaim;
-                            vm_InfoSetting.EnrollInfo.MemberName = jsonString.Contains("\"name\"") ? niceDate["name"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.RoadName = jsonString.Contains("\"road\"") ? niceDate["road"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.MarkNo = jsonString.Contains("\"markNo\"") ? niceDate["markNo"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.IdentityNo = jsonString.Contains("\"idCard\"") ? niceDate["idCard"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.PhoneNo = jsonString.Contains("\"phoneNo\"") ? niceDate["phoneNo"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.EnrollId = jsonString.Contains("\"enrollId\"") ? niceDate["enrollId"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.ClothesSize = jsonString.Contains("\"clothesSize\"") ? niceDate["clothesSize"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.DeviceId = jsonString.Contains("\"deviceId\"") ? niceDate["deviceId"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.GpsId = jsonString.Contains("\"gpsId\"") ? niceDate["gpsId"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Remark = jsonString.Contains("\"remark\"") ? niceDate["remark"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Remark1 = jsonString.Contains("\"remark1\"") ? niceDate["remark1"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Remark2 = jsonString.Contains("\"remark2\"") ? niceDate["remark2"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Remark3 = jsonString.Contains("\"remark3\"") ? niceDate["remark3"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Remark4 = jsonString.Contains("\"remark4\"") ? niceDate["remark4"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Remark5 = jsonString.Contains("\"remark5\"") ? niceDate["remark5"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Remark6 = jsonString.Contains("\"remark6\"") ? niceDate["remark6"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Remark7 = jsonString.Contains("\"remark7\"") ? niceDate["remark7"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Remark8 = jsonString.Contains("\"remark8\"") ? niceDate["remark8"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Sex = jsonString.Contains("\"sex\"") ? niceDate["sex"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.PhotoUrl = jsonString.Contains("\"photoUrl\"") ? niceDate["photoUrl"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.PhotoSUrl = jsonString.Contains("\"photoSUrl\"") ? niceDate["photoSUrl"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.RoadId = jsonString.Contains("\"roadId\"") ? niceDate["roadId"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.Country = jsonString.Contains("\"country\"") ? niceDate["country"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.TeamId = jsonString.Contains("\"teamId\"") ? niceDate["teamId"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.TeamName = jsonString.Contains("\"teamName\"") ? niceDate["teamName"].ToString() : "";
-                            vm_InfoSetting.EnrollInfo.PicUrl = jsonString.Contains("\"picUrl\"") ? niceDate["picUrl"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.MemberName = jsonString.Contains("\"name\"") ? person["name"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.RoadName = jsonString.Contains("\"road\"") ? person["road"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.MarkNo = jsonString.Contains("\"markNo\"") ? person["markNo"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.IdentityNo = jsonString.Contains("\"idCard\"") ? person["idCard"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.PhoneNo = jsonString.Contains("\"phoneNo\"") ? person["phoneNo"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.EnrollId = jsonString.Contains("\"enrollId\"") ? person["enrollId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.ClothesSize = jsonString.Contains("\"clothesSize\"") ? person["clothesSize"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.DeviceId = jsonString.Contains("\"deviceId\"") ? person["deviceId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.GpsId = jsonString.Contains("\"gpsId\"") ? person["gpsId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark = jsonString.Contains("\"remark\"") ? person["remark"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark1 = jsonString.Contains("\"remark1\"") ? person["remark1"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark2 = jsonString.Contains("\"remark2\"") ? person["remark2"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark3 = jsonString.Contains("\"remark3\"") ? person["remark3"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark4 = jsonString.Contains("\"remark4\"") ? person["remark4"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark5 = jsonString.Contains("\"remark5\"") ? person["remark5"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark6 = jsonString.Contains("\"remark6\"") ? person["remark6"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark7 = jsonString.Contains("\"remark7\"") ? person["remark7"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Remark8 = jsonString.Contains("\"remark8\"") ? person["remark8"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Sex = jsonString.Contains("\"sex\"") ? person["sex"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.PhotoUrl = jsonString.Contains("\"photoUrl\"") ? person["photoUrl"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.PhotoSUrl = jsonString.Contains("\"photoSUrl\"") ? person["photoSUrl"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.RoadId = jsonString.Contains("\"roadId\"") ? person["roadId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.Country = jsonString.Contains("\"country\"") ? person["country"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.TeamId = jsonString.Contains("\"teamId\"") ? person["teamId"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.TeamName = jsonString.Contains("\"teamName\"") ? person["teamName"].ToString() : "";
+                            vm_InfoSetting.EnrollInfo.PicUrl = jsonString.Contains("\"picUrl\"") ? person["picUrl"].ToString() : "";
 
                             //记录读写器
                             if (!string.IsNullOrEmpty(identityNo))
@@ -554,10 +554,10 @@ namespace RenviNia.Model
                         }
                         else
                         {
-                            JsonData niceDates = jd["person"];
-                            for (int i = niceDates.Count - 1; i >= 0; --i)
+                            JsonData persons = jd["person"];
+                            for (int i = persons.Count - 1; i >= 0; --i)
                             {
-                                JsonData personInfo = niceDates[i];
+                                JsonData personInfo = persons[i];
                                 string jsonString = personInfo.ToJson();
                                 var vm_InfoSetting = VM_InfoSetting.GetInstance();
                                 vm_InfoSetting.EnrollInfo.IsClaim = jsonString.Contains("\"isCliam\"") ? personInfo["isCliam"].ToString() : "";
